@@ -195,6 +195,14 @@ namespace Diplomatie
         }
 
         /// <summary>
+        /// Picks button x of a strip of four in a row (the ABXY strip), like the grid form above.
+        /// </summary>
+        public void setRectangle(Texture2D image, int x, int y)
+        {
+            setRectangle(image, x, y, 4, 1);
+        }
+
+        /// <summary>
         /// Draws with the raw position and scale, ignoring split-screen and zoom, for menu screens.
         /// </summary>
         public void menuDraw(SpriteBatch batch, Texture2D image, Vector2 pos)
@@ -214,6 +222,16 @@ namespace Diplomatie
             setParam(c, scale, rot);
             draw(batch, image, pos);
             setParam(Color.White, 1f, 0);
+        }
+
+        public void draw(SpriteBatch batch, Texture2D image, Vector2 pos, Color c)
+        {
+            draw(batch, image, pos, c, 1f, 0);
+        }
+
+        public void draw(SpriteBatch batch, Texture2D image, Vector2 pos, Color c, float scale)
+        {
+            draw(batch, image, pos, c, scale, 0);
         }
 
         internal void draw(SpriteBatch batch, Texture2D image, Vector2 pos, bool masterScale)

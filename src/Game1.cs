@@ -75,6 +75,10 @@ namespace Diplomatie
             Content.RootDirectory = "Content";
             viewport = new Viewport[4];
             this.Window.Title = gameName;
+#if WINDOWS
+            // The desktop build plays with the keyboard (GameControl.checkKeyPress).
+            PC = true;
+#endif
         }
 
 
