@@ -101,9 +101,12 @@ namespace Diplomatie
         internal SoundManager getSoundManager() { return SM; }
         internal Random getRandom() { return R; }
 
+        /// <summary>
+        /// Any unit number may be asked: only the heroes 0 to 3 can be playing.
+        /// </summary>
         internal bool isPlaying(int player)
         {
-            return playing[player];
+            return player < 4 && playing[player];
         }
 
         internal void setPlaying(int player, bool val)
@@ -320,7 +323,7 @@ namespace Diplomatie
                 if (map.getPerso(old) == num)
                     map.setPerso(old, -1);
                 map.setPerso(newCase, num);
-                if (num < 4 && playing[num])
+                if (isPlaying(num))
                     texte.addGround(map.getGround(newCase).X);
             }
             return true;
@@ -553,7 +556,7 @@ namespace Diplomatie
                 {
                     map.setAttack(num, cible, special == -1 ? 0 : 1, degats, special);
                     int t = map.getTown(cible);
-                    if (num < 4 && playing[num] && map.getDeco(cible) == 16 && t != -1 && town.getCamp(t) >= 8)
+                    if (isPlaying(num) && map.getDeco(cible) == 16 && t != -1 && town.getCamp(t) >= 8)
                     {
                         town.deleteTown(t);
                         map.setDeco(cible, 0);
