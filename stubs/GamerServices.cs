@@ -12,10 +12,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         public static bool IsTrialMode { get; internal set; } = true;
 
-        public static bool IsVisible
-        {
-            get { return false; }
-        }
+        /// <summary>
+        /// The guide never opens here. Only a test's own call sets it.
+        /// </summary>
+        public static bool IsVisible { get; internal set; }
 
         public static void ShowMarketplace(PlayerIndex player)
         {

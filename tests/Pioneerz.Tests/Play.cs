@@ -28,6 +28,9 @@ namespace Pioneerz.Tests
 
         internal Play(bool pc = true)
         {
+            // A disposed game shuts OpenAL down; the next game of the run needs it again.
+            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
             G = new Game1();
             G.PC = pc;
             G.FirstInit();
@@ -102,6 +105,54 @@ namespace Pioneerz.Tests
             for (int i = 0; i < camp; i++)
                 Tap(Microsoft.Xna.Framework.Input.Keys.Right);
             Tap(Microsoft.Xna.Framework.Input.Keys.X);
+        }
+
+        /// <summary>
+        /// B until the dialogue queue is empty.
+        /// </summary>
+        internal void Read()
+        {
+            for (int i = 0; i < 80 && !D.noDialogue(); i++)
+                Tap(Microsoft.Xna.Framework.Input.Keys.C);
+            Assert.True(D.noDialogue());
+        }
+
+        /// <summary>
+        /// Puts unit num on a cell, as the game's own moves do.
+        /// </summary>
+        internal void Put(int num, Point cell)
+        {
+            Point old = D.getPerso().getCasePos(num);
+            if (D.getMap().getPerso(old) == num)
+                D.getMap().setPerso(old, -1);
+            D.getPerso().setPos(num, cell);
+            D.getMap().setPerso(cell, num);
+        }
+
+        /// <summary>
+        /// The nearest free cell around a point that also passes the test.
+        /// </summary>
+        internal Point Free(Point near, Func<Point, bool> test)
+        {
+            for (int r = 0; r < 30; r++)
+                for (int x = near.X - r; x <= near.X + r; x++)
+                    for (int y = near.Y - r; y <= near.Y + r; y++)
+                    {
+                        Point c = new Point(x, y);
+                        if (D.getMap().inBorder(c) && D.getMap().isFree(c) && test(c))
+                            return c;
+                    }
+            throw new InvalidOperationException("no free cell");
+        }
+
+        /// <summary>
+        /// Frames until the condition holds.
+        /// </summary>
+        internal bool Until(Func<bool> test, int frames)
+        {
+            for (int i = 0; i < frames && !test(); i++)
+                Frames(1);
+            return test();
         }
 
         public void Dispose()
