@@ -146,12 +146,17 @@ namespace Pioneerz.Tests
         }
 
         /// <summary>
-        /// Frames until the condition holds.
+        /// Frames until the condition holds; B moves on any dialogue that stops the world.
         /// </summary>
         internal bool Until(Func<bool> test, int frames)
         {
             for (int i = 0; i < frames && !test(); i++)
-                Frames(1);
+            {
+                if (D.noDialogue())
+                    Frames(1);
+                else
+                    Tap(Microsoft.Xna.Framework.Input.Keys.C);
+            }
             return test();
         }
 
