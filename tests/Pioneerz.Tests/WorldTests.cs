@@ -1,0 +1,77 @@
+using System;
+using Diplomatie;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace Pioneerz.Tests
+{
+    [Collection("Game")]
+    public class WorldTests
+    {
+        private static int Count(Play p, Func<int, bool> test)
+        {
+            int n = 0;
+            for (int i = 0; i < p.D.getPerso().getNb(); i++)
+                if (p.D.getPerso().isAlive(i) && test(i))
+                    n++;
+            return n;
+        }
+
+        private static int Resources(Play p)
+        {
+            int n = 0;
+            for (int x = 0; x < p.G.mapSize.X; x++)
+                for (int y = 0; y < p.G.mapSize.Y; y++)
+                {
+                    int deco = p.D.getMap().getDeco(new Point(x, y));
+                    if (deco == 1 || deco == 2)
+                        n++;
+                }
+            return n;
+        }
+
+        // Job 7.
+        [Fact]
+        public void TownsGrowLairsSendWavesLifeDrains()
+        {
+            using (Play p = new Play())
+            {
+                p.NewGame(1);
+                p.Read();
+                Town t = p.D.getTown();
+                Personnage h = p.D.getPerso();
+                int town = h.getTown(0);
+                int camp = h.getCamp(0);
+                int monsters = Count(p, i => h.getType(i) >= 16);
+                int resources = Resources(p);
+                int towns = t.getTownNb();
+                p.D.updateLow();
+                Assert.Equal(1, t.getHabitantNb(town));
+                int villager = t.getHabitant(town, 0);
+                float life = h.getLife(villager);
+                p.D.updateLow();
+                Assert.Equal(life - 1, h.getLife(villager));
+
+                t.giveRessource(town, 0, 2000);
+                t.giveRessource(town, 1, 2000);
+                for (int k = 0; k < 300; k++)
+                {
+                    for (int u = 0; u < 20; u++)
+                        p.D.update();
+                    p.D.updateLow();
+                }
+                Assert.Equal(8, t.getBuildingNb(town));
+                Assert.Equal(16, t.getMaxHabitant(town));
+                Assert.Equal(16, t.getHabitantNb(town));
+                Assert.Equal(1, t.getMarketNb(town));
+                Assert.Equal(1, t.getMaxedTownNb(camp));
+                // The market founds a colony, a ruin to rebuild, in a free block.
+                Assert.True(t.getTownNb() > towns);
+                Assert.Equal(-2, t.getCamp(towns));
+                Assert.True(Count(p, i => h.getType(i) >= 16) > monsters);
+                Assert.True(Resources(p) > resources);
+                Assert.True(Count(p, i => (h.getType(i) == 4 || h.getType(i) == 5) && h.getObjectifTown(i) != -1) > 0);
+            }
+        }
+    }
+}
