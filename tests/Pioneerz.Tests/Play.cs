@@ -160,6 +160,45 @@ namespace Pioneerz.Tests
             return test();
         }
 
+        internal GameControl GC
+        {
+            get { return (GameControl)typeof(Game1).GetField("GControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(G); }
+        }
+
+        /// <summary>
+        /// One press of a pad of the console build, handled by GameControl as on a frame.
+        /// </summary>
+        internal void Pad(int player, Buttons b)
+        {
+            GameControl gc = GC;
+            ButtonState up = b.HasFlag(Buttons.DPadUp) ? ButtonState.Pressed : ButtonState.Released;
+            ButtonState down = b.HasFlag(Buttons.DPadDown) ? ButtonState.Pressed : ButtonState.Released;
+            ButtonState left = b.HasFlag(Buttons.DPadLeft) ? ButtonState.Pressed : ButtonState.Released;
+            ButtonState right = b.HasFlag(Buttons.DPadRight) ? ButtonState.Pressed : ButtonState.Released;
+            gc.padOld[player] = new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(), new GamePadButtons(0), new GamePadDPad());
+            gc.padNew[player] = new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(), new GamePadButtons(b), new GamePadDPad(up, down, left, right));
+            if (G.inMenu)
+                gc.checkMenuPress(player);
+            else if (D.isPlaying(player))
+                typeof(GameControl).GetMethod("checkGamePress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gc, new object[] { player });
+            else
+                typeof(GameControl).GetMethod("checkJoin", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gc, new object[] { player });
+            gc.padOld[player] = gc.padNew[player];
+        }
+
+        /// <summary>
+        /// The console build, from the title to a new world, with the pad of player 0.
+        /// </summary>
+        internal void PadNewGame()
+        {
+            G.secondes = 6;
+            Pad(0, Buttons.A);
+            Pad(0, Buttons.DPadDown);
+            Pad(0, Buttons.A);
+            Pad(0, Buttons.A);
+            Pad(0, Buttons.A);
+        }
+
         public void Dispose()
         {
             Keys().Clear();
