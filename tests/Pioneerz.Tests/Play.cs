@@ -26,6 +26,12 @@ namespace Pioneerz.Tests
         internal Game1 G;
         internal Data D;
 
+        static Play()
+        {
+            // The storage stand-in of the console build writes under the local application data.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pioneerz-tests"));
+        }
+
         internal Play(bool pc = true)
         {
             // A disposed game shuts OpenAL down; the next game of the run needs it again.

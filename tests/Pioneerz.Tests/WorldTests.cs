@@ -30,13 +30,44 @@ namespace Pioneerz.Tests
             return n;
         }
 
+        private static int FreeBlockTown(Play p)
+        {
+            Town t = p.D.getTown();
+            int size = p.D.getWorld().X + 2;
+            for (int i = 0; i < t.getTownNb(); i++)
+            {
+                if (t.getCamp(i) < 0 || t.getCamp(i) > p.D.ennemyCamp)
+                    continue;
+                Point block = new Point(t.getPos(i).X / 30, t.getPos(i).Y / 30);
+                for (int d = 0; d < 4; d++)
+                {
+                    Point v = p.D.getMap().getVoisin(block, p.D.dirPersoToDirMap(d));
+                    if (v.X != -1 && v.Y != -1 && v.X < size && v.Y < size && t.getMiniMap(v) == -1 && CityPlace(p, v))
+                        return i;
+                }
+            }
+            throw new InvalidOperationException("no free block");
+        }
+
+        private static bool CityPlace(Play p, Point block)
+        {
+            for (int x = 7; x < 23; x++)
+                for (int y = 7; y < 23; y++)
+                {
+                    Point c = new Point(block.X * 30 + x, block.Y * 30 + y);
+                    if (p.D.getMap().isSquareFree(c, 5) && p.D.getMap().hasRessources(c, 5))
+                        return true;
+                }
+            return false;
+        }
+
         // Job 7.
         [Fact]
         public void TownsGrowLairsSendWavesLifeDrains()
         {
             using (Play p = new Play())
             {
-                p.NewGame(1);
+                p.NewGame(2);
                 p.Read();
                 Town t = p.D.getTown();
                 Personnage h = p.D.getPerso();
@@ -52,6 +83,9 @@ namespace Pioneerz.Tests
                 p.D.updateLow();
                 Assert.Equal(life - 1, h.getLife(villager));
 
+                // A town with a free block beside it, where its market can found a colony.
+                town = FreeBlockTown(p);
+                camp = t.getCamp(town);
                 t.giveRessource(town, 0, 2000);
                 t.giveRessource(town, 1, 2000);
                 for (int k = 0; k < 300; k++)
@@ -60,6 +94,8 @@ namespace Pioneerz.Tests
                         p.D.update();
                     p.D.updateLow();
                 }
+                for (int k = 0; k < 2000 && t.getTownNb() == towns; k++)
+                    p.D.updateLow();
                 Assert.Equal(8, t.getBuildingNb(town));
                 Assert.Equal(16, t.getMaxHabitant(town));
                 Assert.Equal(16, t.getHabitantNb(town));
