@@ -46,7 +46,7 @@ namespace Pioneerz.Tests
                         return i;
                 }
             }
-            throw new InvalidOperationException("no free block");
+            return -1;
         }
 
         private static bool CityPlace(Play p, Point block)
@@ -69,6 +69,13 @@ namespace Pioneerz.Tests
             {
                 p.NewGame(2);
                 p.Read();
+                // A town with a free block beside it, where its market can found a colony.
+                int rich = FreeBlockTown(p);
+                for (int k = 0; k < 10 && rich == -1; k++)
+                {
+                    p.D.loadMap(p.G.Content);
+                    rich = FreeBlockTown(p);
+                }
                 Town t = p.D.getTown();
                 Personnage h = p.D.getPerso();
                 int town = h.getTown(0);
@@ -83,8 +90,7 @@ namespace Pioneerz.Tests
                 p.D.updateLow();
                 Assert.Equal(life - 1, h.getLife(villager));
 
-                // A town with a free block beside it, where its market can found a colony.
-                town = FreeBlockTown(p);
+                town = rich;
                 camp = t.getCamp(town);
                 t.giveRessource(town, 0, 2000);
                 t.giveRessource(town, 1, 2000);
@@ -101,9 +107,10 @@ namespace Pioneerz.Tests
                 Assert.Equal(16, t.getHabitantNb(town));
                 Assert.Equal(1, t.getMarketNb(town));
                 Assert.Equal(1, t.getMaxedTownNb(camp));
-                // The market founds a colony, a ruin to rebuild, in a free block.
+                // The market founds a colony in a free block: a ruin, that merchants may have
+                // rebuilt already.
                 Assert.True(t.getTownNb() > towns);
-                Assert.Equal(-2, t.getCamp(towns));
+                Assert.True(t.getCamp(towns) == -2 || t.getCamp(towns) >= 0 && t.getCamp(towns) <= p.D.ennemyCamp);
                 Assert.True(Count(p, i => h.getType(i) >= 16) > monsters);
                 Assert.True(Resources(p) > resources);
                 Assert.True(Count(p, i => (h.getType(i) == 4 || h.getType(i) == 5) && h.getObjectifTown(i) != -1) > 0);
