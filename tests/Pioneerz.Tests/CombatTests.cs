@@ -12,10 +12,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void AttackSlotsHitShootHealWithTheirCooldowns()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Personnage h = p.D.getPerso();
                 int camp = h.getCamp(0);
                 Point c = p.Free(p.D.getTown().getPos(h.getTown(0)), x => p.D.getMap().isFree(new Point(x.X + 1, x.Y)) && p.D.getMap().isFree(new Point(x.X, x.Y + 1)));
@@ -70,10 +68,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void MonsterStatusAndHeroGrowth()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Personnage h = p.D.getPerso();
                 Point c = p.Free(p.D.getTown().getPos(h.getTown(0)), x => p.D.getMap().isFree(new Point(x.X + 1, x.Y)));
                 p.Put(0, c);

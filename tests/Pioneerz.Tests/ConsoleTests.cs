@@ -199,10 +199,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void MusicFollowsTheGround()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 p.Frames(1);
                 WindowManager wm = p.D.getWindowManager();
                 int[] count = new int[8];

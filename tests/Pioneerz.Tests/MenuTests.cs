@@ -80,10 +80,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void TrialEndsOnTheBuyScreen()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Assert.True(p.G.trial);
                 p.G.secondes = 445;
                 p.Frames(1);

@@ -12,10 +12,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void EventsQueueDialoguesAndBadges()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Personnage h = p.D.getPerso();
                 Point c = p.Free(p.D.getTown().getPos(h.getTown(0)), x => p.D.getMap().isFree(new Point(x.X + 1, x.Y)));
                 Point food = new Point(c.X + 1, c.Y);
@@ -43,10 +41,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void PausePagesAndJoiningAnotherCamp()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame(0, 1, 0);
-                p.Read();
                 p.Tap(Keys.Enter);
                 Assert.True(p.G.pause);
                 Assert.Equal(10, p.M.getPage(0));
@@ -76,10 +72,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void VictoryPageThenPlayOn()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Town t = p.D.getTown();
                 t.deleteTown(t.searchAlliedTown(1));
                 for (int i = 0; i < 200 && p.M.getPage(0) != 7; i++)

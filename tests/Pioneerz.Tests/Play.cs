@@ -91,9 +91,9 @@ namespace Pioneerz.Tests
         }
 
         /// <summary>
-        /// Main menu, new game (page 3: size and difficulty), team choice (page 2), A: play.
+        /// Main menu, new game (page 3: the world size), team choice (page 2), A: play.
         /// </summary>
-        internal void NewGame(int size = 0, int difficulty = 1, int camp = 0)
+        internal void NewGame(int size = 0)
         {
             Start();
             Tap(Microsoft.Xna.Framework.Input.Keys.Down);
@@ -102,15 +102,19 @@ namespace Pioneerz.Tests
                 Tap(Microsoft.Xna.Framework.Input.Keys.Left);
             while (M.getCurseur(0).X < size)
                 Tap(Microsoft.Xna.Framework.Input.Keys.Right);
-            Tap(Microsoft.Xna.Framework.Input.Keys.Down);
-            while (D.getWorld().Y > difficulty)
-                Tap(Microsoft.Xna.Framework.Input.Keys.Left);
-            while (D.getWorld().Y < difficulty)
-                Tap(Microsoft.Xna.Framework.Input.Keys.Right);
             Tap(Microsoft.Xna.Framework.Input.Keys.X);
-            for (int i = 0; i < camp; i++)
-                Tap(Microsoft.Xna.Framework.Input.Keys.Right);
             Tap(Microsoft.Xna.Framework.Input.Keys.X);
+        }
+
+        /// <summary>
+        /// A new game in a world of that size, its first dialogues read.
+        /// </summary>
+        internal static Play World(int size = 0)
+        {
+            Play p = new Play();
+            p.NewGame(size);
+            p.Read();
+            return p;
         }
 
         /// <summary>

@@ -38,10 +38,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void HeroWalksTakesDepositsAndPlants()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Personnage h = p.D.getPerso();
                 WindowManager wm = p.D.getWindowManager();
 
@@ -93,10 +91,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void NothingToTakeBesideTheHQOpensTheAdvice()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World())
             {
-                p.NewGame();
-                p.Read();
                 Personnage h = p.D.getPerso();
                 int town = h.getTown(0);
                 Point q = p.Free(p.D.getTown().getPos(town), x => NextToHQ(p, x, town) && !HasFood(p, x));

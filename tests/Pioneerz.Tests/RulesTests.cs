@@ -10,18 +10,10 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class RulesTests
     {
-        private static Play NewWorld(int size = 0)
-        {
-            Play p = new Play();
-            p.NewGame(size);
-            p.Read();
-            return p;
-        }
-
         [Fact]
         public void GeneratedWorldIsSquareWithSeaTownsAndLairs()
         {
-            using (Play p = NewWorld(1))
+            using (Play p = Play.World(1))
             {
                 Map map = p.D.getMap();
                 Town t = p.D.getTown();
@@ -49,7 +41,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void VillagersCostFoodAndDyingEmptiesTheTown()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Town t = p.D.getTown();
                 Personnage h = p.D.getPerso();
@@ -81,7 +73,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void HeroesComeBackAtTheirTown()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Personnage h = p.D.getPerso();
                 Point far = p.Free(new Point(30, 30), x => true);
@@ -98,7 +90,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void BlowsSpareFriendsHealsSpareFoesBulletsPassFriends()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Personnage h = p.D.getPerso();
                 int camp = h.getCamp(0);
@@ -137,7 +129,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void HeroBlowDestroysALair()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Town t = p.D.getTown();
                 int lair = -1;
@@ -160,7 +152,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void TakingAndPlanting()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Personnage h = p.D.getPerso();
                 Map map = p.D.getMap();
@@ -210,7 +202,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void DialogueQueueKeepsOrderShowsEachOnceAndSoloOnly()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Texte texte = p.D.getTexte();
                 Assert.True(texte.setDialogue(24));
@@ -235,7 +227,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void BadgesKeepTheirBestLevelAndStarsFollowPower()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 p.D.setBadge(0, 3, 2);
                 p.D.setBadge(0, 3, 1);
@@ -256,7 +248,7 @@ namespace Pioneerz.Tests
         [Fact]
         public void VictoriesFollowTheirConditionsOnce()
         {
-            using (Play p = NewWorld())
+            using (Play p = Play.World())
             {
                 Town t = p.D.getTown();
                 int camp = p.D.getPerso().getCamp(0);

@@ -65,10 +65,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void TownsGrowLairsSendWavesLifeDrains()
         {
-            using (Play p = new Play())
+            using (Play p = Play.World(2))
             {
-                p.NewGame(2);
-                p.Read();
                 // A town with a free block beside it, where its market can found a colony.
                 int rich = FreeBlockTown(p);
                 for (int k = 0; k < 10 && rich == -1; k++)
