@@ -82,9 +82,14 @@ namespace Diplomatie
             SM = new SoundManager();
         }
 
+        /// <summary>
+        /// The tracks, with the volumes of the settings, and the music starts.
+        /// </summary>
         internal void load(ContentManager content)
         {
             SM.load(content);
+            SM.setMusicVolume(G.getSaveManager().getMusic());
+            SM.setSoundVolume(G.getSaveManager().getSound());
             SM.setMusic(backGround);
         }
 

@@ -25,6 +25,7 @@ namespace Pioneerz.Tests
                 p.Tap(Keys.X);
                 Assert.Equal(4, p.M.getPage(0));
                 Assert.Equal(5, p.M.getCurseur(0).X);
+                Assert.Equal(0.5f, SoundEffect.MasterVolume, 3);
                 p.Tap(Keys.Right);
                 Assert.Equal(6, p.G.getSaveManager().getMusic());
                 Assert.Equal(0.6f, Music(p).Volume, 3);
@@ -42,7 +43,6 @@ namespace Pioneerz.Tests
                 p.Tap(Keys.C);
                 Assert.Equal(0, p.M.getPage(0));
                 Assert.Equal("Aide", p.M.getTexte(0, 0));
-                SoundEffect.MasterVolume = 1;
             }
         }
 
