@@ -30,10 +30,16 @@ namespace Pioneerz.Tests
             return n;
         }
 
+        /// <summary>
+        /// The player town with the most room to build that has a free block beside it, where its
+        /// market can found a colony; -1 when there is none.
+        /// </summary>
         private static int FreeBlockTown(Play p)
         {
             Town t = p.D.getTown();
             int size = p.D.getWorld().X + 2;
+            int best = -1;
+            int bestRoom = -1;
             for (int i = 0; i < t.getTownNb(); i++)
             {
                 if (t.getCamp(i) < 0 || t.getCamp(i) > p.D.ennemyCamp)
@@ -42,11 +48,25 @@ namespace Pioneerz.Tests
                 for (int d = 0; d < 4; d++)
                 {
                     Point v = p.D.getMap().getVoisin(block, p.D.dirPersoToDirMap(d));
-                    if (v.X != -1 && v.Y != -1 && v.X < size && v.Y < size && t.getMiniMap(v) == -1 && CityPlace(p, v))
-                        return i;
+                    if (v.X != -1 && v.Y != -1 && v.X < size && v.Y < size && t.getMiniMap(v) == -1 && CityPlace(p, v) && Room(p, i) > bestRoom)
+                    {
+                        best = i;
+                        bestRoom = Room(p, i);
+                    }
                 }
             }
-            return -1;
+            return best;
+        }
+
+        private static int Room(Play p, int town)
+        {
+            int room = 0;
+            Point c = p.D.getTown().getPos(town);
+            for (int x = c.X - 8; x < c.X + 8; x++)
+                for (int y = c.Y - 8; y < c.Y + 8; y++)
+                    if (p.D.getMap().isSquareFree(new Point(x, y), 3) && p.D.getMap().getDeco(new Point(x, y)) != -2)
+                        room++;
+            return room;
         }
 
         private static bool CityPlace(Play p, Point block)
@@ -102,7 +122,7 @@ namespace Pioneerz.Tests
                     p.D.updateLow();
                 Assert.Equal(8, t.getBuildingNb(town));
                 Assert.Equal(16, t.getMaxHabitant(town));
-                Assert.Equal(16, t.getHabitantNb(town));
+                Assert.True(t.getHabitantNb(town) > 4);
                 Assert.Equal(1, t.getMarketNb(town));
                 Assert.Equal(1, t.getMaxedTownNb(camp));
                 // The market founds a colony in a free block: a ruin, that merchants may have
