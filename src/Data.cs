@@ -236,8 +236,7 @@ namespace Diplomatie
         internal void addHero(int slot, int camp)
         {
             int t = town.searchAlliedTown(camp);
-            Point p = map.getTeleportPos(town.getPos(t), 5);
-            addPerso(0, camp, p, t);
+            addPerso(0, camp, nearTown(t), t);
         }
 
         /// <summary>
@@ -250,7 +249,7 @@ namespace Diplomatie
                 return;
             int t = perso.getTown(player);
             int camp = perso.getCamp(player);
-            Point p = map.getTeleportPos(town.getPos(t), 5);
+            Point p = nearTown(t);
             placePerso(player, p);
             perso.setPerso(0, camp, p, t, player);
             perso.setCarac(player);
@@ -264,7 +263,7 @@ namespace Diplomatie
             int t = town.searchAlliedTown(camp);
             if (t == -1)
                 return;
-            Point p = map.getTeleportPos(town.getPos(t), 5);
+            Point p = nearTown(t);
             placePerso(player, p);
             perso.setPerso(perso.getType(player), camp, p, t, player);
         }
@@ -283,18 +282,16 @@ namespace Diplomatie
         /// </summary>
         internal void deletePerso(int num)
         {
+            if (num < 4)
+            {
+                perso.restoreLife(num);
+                reSpawn(num);
+                return;
+            }
             Point p = perso.getCasePos(num);
             if (map.getPerso(p) == num)
                 map.setPerso(p, -1);
             int t = perso.getTown(num);
-            if (num < 4)
-            {
-                perso.restoreLife(num);
-                Point p2 = map.getTeleportPos(town.getPos(t), 5);
-                perso.setPos(num, p2);
-                map.setPerso(p2, num);
-                return;
-            }
             if (t != -1)
                 town.deleteHabitant(t, num);
             perso.delete(num);
@@ -339,8 +336,15 @@ namespace Diplomatie
         /// </summary>
         internal void reSpawn(int num)
         {
-            int t = perso.getTown(num);
-            placePerso(num, map.getTeleportPos(town.getPos(t), 5));
+            placePerso(num, nearTown(perso.getTown(num)));
+        }
+
+        /// <summary>
+        /// A free cell close to the centre of town t.
+        /// </summary>
+        private Point nearTown(int t)
+        {
+            return map.getTeleportPos(town.getPos(t), 5);
         }
 
         /// <summary>
