@@ -156,6 +156,25 @@ namespace Pioneerz.Tests
         }
 
         /// <summary>
+        /// True when one of the four cells beside c passes the test ((-1, -1) off the map).
+        /// </summary>
+        internal bool Beside(Point c, Func<Point, bool> test)
+        {
+            for (int i = 0; i < 4; i++)
+                if (test(D.getMap().getVoisin(c, D.dirPersoToDirMap(i))))
+                    return true;
+            return false;
+        }
+
+        /// <summary>
+        /// A cell whose four neighbours are open ground with nothing on them.
+        /// </summary>
+        internal bool Open(Point c)
+        {
+            return !Beside(c, v => v.X == -1 || !D.getMap().isFree(v) || D.getMap().getDeco(v) != 0);
+        }
+
+        /// <summary>
         /// Frames until the condition holds; B moves on any dialogue that stops the world.
         /// </summary>
         internal bool Until(Func<bool> test, int frames)

@@ -1,4 +1,3 @@
-using System;
 using Diplomatie;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -9,29 +8,9 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class PlayTests
     {
-        /// <summary>
-        /// A cell whose four neighbours are open ground with nothing on them.
-        /// </summary>
-        private static bool Open(Play p, Point c)
-        {
-            for (int i = 0; i < 4; i++)
-            {
-                Point v = p.D.getMap().getVoisin(c, p.D.dirPersoToDirMap(i));
-                if (v.X == -1 || !p.D.getMap().isFree(v) || p.D.getMap().getDeco(v) != 0)
-                    return false;
-            }
-            return true;
-        }
-
         private static bool NextToHQ(Play p, Point c, int town)
         {
-            for (int i = 0; i < 4; i++)
-            {
-                Point v = p.D.getMap().getVoisin(c, p.D.dirPersoToDirMap(i));
-                if (v.X != -1 && p.D.isQGDeco(p.D.getMap().getDeco(v)) && p.D.getMap().getTown(v) == town)
-                    return true;
-            }
-            return false;
+            return p.Beside(c, v => v.X != -1 && p.D.isQGDeco(p.D.getMap().getDeco(v)) && p.D.getMap().getTown(v) == town);
         }
 
         // Job 5.
@@ -63,7 +42,7 @@ namespace Pioneerz.Tests
 
                 // A takes the food beside the hero, then plants it in front.
                 int town = h.getTown(0);
-                Point c = p.Free(p.D.getTown().getPos(town), x => Open(p, x) && !NextToHQ(p, x, town));
+                Point c = p.Free(p.D.getTown().getPos(town), x => p.Open(x) && !NextToHQ(p, x, town));
                 Point right = new Point(c.X + 1, c.Y);
                 p.Put(0, c);
                 h.setDirection(0, 2);
@@ -106,13 +85,7 @@ namespace Pioneerz.Tests
 
         private static bool HasFood(Play p, Point c)
         {
-            for (int i = 0; i < 4; i++)
-            {
-                Point v = p.D.getMap().getVoisin(c, p.D.dirPersoToDirMap(i));
-                if (v.X != -1 && (p.D.getMap().getDeco(v) == 1 || p.D.getMap().getDeco(v) == 2))
-                    return true;
-            }
-            return false;
+            return p.Beside(c, v => v.X != -1 && (p.D.getMap().getDeco(v) == 1 || p.D.getMap().getDeco(v) == 2));
         }
     }
 }

@@ -182,21 +182,12 @@ namespace Pioneerz.Tests
             }
         }
 
+        /// <summary>
+        /// Open, and no HQ two steps away, so nothing can be left at a town from there.
+        /// </summary>
         private static bool Open(Play p, Point c)
         {
-            for (int i = 0; i < 4; i++)
-            {
-                Point v = p.D.getMap().getVoisin(c, p.D.dirPersoToDirMap(i));
-                if (v.X == -1 || !p.D.getMap().isFree(v) || p.D.getMap().getDeco(v) != 0)
-                    return false;
-                for (int j = 0; j < 4; j++)
-                {
-                    Point w = p.D.getMap().getVoisin(v, p.D.dirPersoToDirMap(j));
-                    if (w.X == -1 || p.D.isQGDeco(p.D.getMap().getDeco(w)))
-                        return false;
-                }
-            }
-            return true;
+            return p.Open(c) && !p.Beside(c, v => p.Beside(v, w => w.X == -1 || p.D.isQGDeco(p.D.getMap().getDeco(w))));
         }
 
         [Fact]
