@@ -193,7 +193,7 @@ namespace Diplomatie
         /// <summary>
         /// A new world: one town per camp 0..ennemyCamp, the four heroes in slots 0..3 (a playing
         /// hero in the camp of its page-2 cursor, the others with the first player), then the
-        /// lairs. A world where a camp finds no place for its town is generated again.
+        /// lairs and the wild beasts. A world where a camp finds no place for its town is generated again.
         /// </summary>
         internal void loadMap(ContentManager content)
         {
@@ -218,6 +218,24 @@ namespace Diplomatie
             }
             for (int i = 0; i < world.X + 2; i++)
                 town.addTown(false, 0);
+            // The wild beasts: n x n eaters, hunters and champions, each on a free land cell,
+            // typed and camped by their ground as the lairs' monsters are.
+            int n = world.X + 2;
+            for (int i = 0; i < n * n * 3; i++)
+            {
+                int kind = i % 3 == 2 ? 3 : i % 3;
+                bool isOk = false;
+                for (int l = 0; !isOk && l < 100; l++)
+                {
+                    Point p = new Point(R.Next(G.mapSize.X), R.Next(G.mapSize.Y));
+                    int g = map.getGround(p).X;
+                    if (g < 5 && map.isFree(p))
+                    {
+                        addPerso(16 + 4 * g + kind, 8 + g, p, -1);
+                        isOk = true;
+                    }
+                }
+            }
             minimapDone = false;
         }
 
@@ -765,6 +783,8 @@ namespace Diplomatie
         {
             town.updateLow();
             perso.updateLow();
+            // The minimap is drawn again from what the players have seen.
+            minimapDone = false;
             int n = world.X + 2;
             for (int p = 0; p < 4; p++)
             {

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Diplomatie;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -81,6 +82,41 @@ namespace Pioneerz.Tests
                 p.Frames(2);
                 p.Read();
             }
+        }
+
+        // Job 5: the minimap shows the ground seen since the game began.
+        [Fact]
+        public void MinimapShowsNewlySeenGround()
+        {
+            using (Play p = Play.World())
+            {
+                int seen = p.D.getTexte().getVisibility();
+                int coloured = Coloured(p);
+                Keys[] arrows = { Keys.Right, Keys.Left, Keys.Down, Keys.Up };
+                for (int i = 0; i < 4 && p.D.getTexte().getVisibility() == seen; i++)
+                {
+                    p.Hold(arrows[i], 60);
+                    p.Read();
+                }
+                Assert.True(p.D.getTexte().getVisibility() > seen);
+                Assert.True(p.Until(() => Coloured(p) > coloured, 60));
+            }
+        }
+
+        /// <summary>
+        /// Minimap pixels of seen ground: unseen tiles are DimGray.
+        /// </summary>
+        private static int Coloured(Play p)
+        {
+            object draw = typeof(Game1).GetField("DDraw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p.G);
+            DrawSlave ds = (DrawSlave)typeof(DataDraw).GetField("DS", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(draw);
+            Color[] pixels = new Color[ds.IMiniMap.Width * ds.IMiniMap.Height];
+            ds.IMiniMap.GetData(pixels);
+            int n = 0;
+            for (int i = 0; i < pixels.Length; i++)
+                if (pixels[i] != Color.DimGray)
+                    n++;
+            return n;
         }
 
         private static bool HasFood(Play p, Point c)

@@ -11,12 +11,24 @@ namespace Pioneerz.Tests
     public class RulesTests
     {
         [Fact]
-        public void GeneratedWorldIsSquareWithSeaTownsAndLairs()
+        public void GeneratedWorldIsSquareWithSeaTownsLairsAndBeasts()
         {
             using (Play p = Play.World(1))
             {
                 Map map = p.D.getMap();
                 Town t = p.D.getTown();
+                Personnage h = p.D.getPerso();
+                // Wild beasts on land: 3 x 3 champions, and eaters and hunters (guards come from
+                // the lairs).
+                int[] kinds = new int[4];
+                for (int i = 4; i < h.getNb(); i++)
+                    if (h.isAlive(i) && h.getType(i) >= 16 && h.getType(i) % 4 != 2)
+                    {
+                        kinds[h.getType(i) % 4]++;
+                        Assert.True(map.getGround(h.getCasePos(i)).X < 5);
+                    }
+                Assert.Equal(9, kinds[3]);
+                Assert.True(kinds[0] > 0 && kinds[1] > 0);
                 Assert.Equal(new Point(90, 90), p.G.mapSize);
                 for (int i = 0; i < 90; i++)
                 {

@@ -98,7 +98,8 @@ namespace Pioneerz.Tests
                 Personnage h = p.D.getPerso();
                 int town = h.getTown(0);
                 int camp = h.getCamp(0);
-                int monsters = Count(p, i => h.getType(i) >= 16);
+                // The lairs' guards; the wild beasts live on their own.
+                int guards = Count(p, i => h.getType(i) >= 16 && h.getType(i) % 4 == 2);
                 int resources = Resources(p);
                 int towns = t.getTownNb();
                 p.D.updateLow();
@@ -129,7 +130,7 @@ namespace Pioneerz.Tests
                 // rebuilt already.
                 Assert.True(t.getTownNb() > towns);
                 Assert.True(t.getCamp(towns) == -2 || t.getCamp(towns) >= 0 && t.getCamp(towns) <= p.D.ennemyCamp);
-                Assert.True(Count(p, i => h.getType(i) >= 16) > monsters);
+                Assert.True(Count(p, i => h.getType(i) >= 16 && h.getType(i) % 4 == 2) > guards);
                 Assert.True(Resources(p) > resources);
                 Assert.True(Count(p, i => (h.getType(i) == 4 || h.getType(i) == 5) && h.getObjectifTown(i) != -1) > 0);
             }
