@@ -193,7 +193,8 @@ namespace Diplomatie
         /// <summary>
         /// A new world: one town per camp 0..ennemyCamp, the four heroes in slots 0..3 (a playing
         /// hero in the camp of its page-2 cursor, the others with the first player), then the
-        /// lairs and the wild beasts. A world where a camp finds no place for its town is generated again.
+        /// lairs and the wild beasts. A world where a camp finds no place for its town is generated
+        /// again.
         /// </summary>
         internal void loadMap(ContentManager content)
         {

@@ -99,7 +99,8 @@ namespace Pioneerz.Tests
                 int town = h.getTown(0);
                 int camp = h.getCamp(0);
                 // The lairs' guards; the wild beasts live on their own.
-                int guards = Count(p, i => h.getType(i) >= 16 && h.getType(i) % 4 == 2);
+                Func<int, bool> guard = i => h.getType(i) >= 16 && h.getType(i) % 4 == 2;
+                int guards = Count(p, guard);
                 int resources = Resources(p);
                 int towns = t.getTownNb();
                 p.D.updateLow();
@@ -130,7 +131,7 @@ namespace Pioneerz.Tests
                 // rebuilt already.
                 Assert.True(t.getTownNb() > towns);
                 Assert.True(t.getCamp(towns) == -2 || t.getCamp(towns) >= 0 && t.getCamp(towns) <= p.D.ennemyCamp);
-                Assert.True(Count(p, i => h.getType(i) >= 16 && h.getType(i) % 4 == 2) > guards);
+                Assert.True(Count(p, guard) > guards);
                 Assert.True(Resources(p) > resources);
                 Assert.True(Count(p, i => (h.getType(i) == 4 || h.getType(i) == 5) && h.getObjectifTown(i) != -1) > 0);
             }
