@@ -219,25 +219,31 @@ namespace Diplomatie
             }
             for (int i = 0; i < world.X + 2; i++)
                 town.addTown(false, 0);
-            // The wild beasts: n x n eaters, hunters and champions, each on a free land cell,
-            // typed and camped by their ground as the lairs' monsters are.
+            // The wild beasts: n x n eaters, hunters and champions.
             int n = world.X + 2;
             for (int i = 0; i < n * n * 3; i++)
+                addBeast(i % 3 == 2 ? 3 : i % 3);
+            minimapDone = false;
+        }
+
+        /// <summary>
+        /// Places one wild beast of a kind (0 eater, 1 hunter, 3 champion) on a free land cell
+        /// whose block holds no camp's town, typed and camped by its ground as the lairs'
+        /// monsters are.
+        /// </summary>
+        private void addBeast(int kind)
+        {
+            for (int l = 0; l < 100; l++)
             {
-                int kind = i % 3 == 2 ? 3 : i % 3;
-                bool isOk = false;
-                for (int l = 0; !isOk && l < 100; l++)
+                Point p = new Point(R.Next(G.mapSize.X), R.Next(G.mapSize.Y));
+                int g = map.getGround(p).X;
+                int t = town.getMiniMap(new Point(p.X / 30, p.Y / 30));
+                if (g < 5 && map.isFree(p) && (t == -1 || town.getCamp(t) >= 8))
                 {
-                    Point p = new Point(R.Next(G.mapSize.X), R.Next(G.mapSize.Y));
-                    int g = map.getGround(p).X;
-                    if (g < 5 && map.isFree(p))
-                    {
-                        addPerso(16 + 4 * g + kind, 8 + g, p, -1);
-                        isOk = true;
-                    }
+                    addPerso(16 + 4 * g + kind, 8 + g, p, -1);
+                    return;
                 }
             }
-            minimapDone = false;
         }
 
         /// <summary>
@@ -787,6 +793,14 @@ namespace Diplomatie
             // The minimap is drawn again from what the players have seen.
             minimapDone = false;
             int n = world.X + 2;
+            // A kind of wild beast with fewer than n x n alive gets one more.
+            int[] beasts = new int[4];
+            for (int i = 0; i < perso.getNb(); i++)
+                if (perso.isAlive(i) && perso.getType(i) >= 16)
+                    beasts[perso.getType(i) % 4]++;
+            for (int kind = 0; kind < 4; kind++)
+                if (kind != 2 && beasts[kind] < n * n)
+                    addBeast(kind);
             for (int p = 0; p < 4; p++)
             {
                 if (playing[p])

@@ -1,3 +1,4 @@
+using System;
 using Diplomatie;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -26,6 +27,9 @@ namespace Pioneerz.Tests
                     {
                         kinds[h.getType(i) % 4]++;
                         Assert.True(map.getGround(h.getCasePos(i)).X < 5);
+                        // None in a block that holds a camp's town.
+                        int b = t.getMiniMap(new Point(h.getCasePos(i).X / 30, h.getCasePos(i).Y / 30));
+                        Assert.True(b == -1 || t.getCamp(b) >= 8);
                     }
                 Assert.Equal(9, kinds[3]);
                 Assert.True(kinds[0] > 0 && kinds[1] > 0);
@@ -47,6 +51,13 @@ namespace Pioneerz.Tests
                 // One town a block at most.
                 for (int i = 0; i < t.getTownNb(); i++)
                     Assert.Equal(i, t.getMiniMap(new Point(t.getPos(i).X / 30, t.getPos(i).Y / 30)));
+                // Champions all slain: the slow step brings one back.
+                Func<int, bool> champion = i => h.getType(i) >= 16 && h.getType(i) % 4 == 3;
+                for (int i = 4; i < h.getNb(); i++)
+                    if (h.isAlive(i) && champion(i))
+                        p.D.deletePerso(i);
+                p.D.updateLow();
+                Assert.Equal(1, WorldTests.Count(p, champion));
             }
         }
 

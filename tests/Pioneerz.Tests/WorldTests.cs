@@ -8,7 +8,7 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class WorldTests
     {
-        private static int Count(Play p, Func<int, bool> test)
+        internal static int Count(Play p, Func<int, bool> test)
         {
             int n = 0;
             for (int i = 0; i < p.D.getPerso().getNb(); i++)
