@@ -275,6 +275,8 @@ namespace Diplomatie
             int t = perso.getTown(player);
             int camp = perso.getCamp(player);
             Point p = nearTown(t);
+            if (p.X == -1)
+                return;
             placePerso(player, p);
             perso.setPerso(0, camp, p, t, player);
             perso.setCarac(player);
@@ -289,6 +291,8 @@ namespace Diplomatie
             if (t == -1)
                 return;
             Point p = nearTown(t);
+            if (p.X == -1)
+                return;
             placePerso(player, p);
             perso.setPerso(perso.getType(player), camp, p, t, player);
         }
@@ -323,10 +327,12 @@ namespace Diplomatie
         }
 
         /// <summary>
-        /// Moves the unit from its cell to pos.
+        /// Moves the unit from its cell to pos; (-1, -1) leaves it where it is.
         /// </summary>
         private void placePerso(int num, Point pos)
         {
+            if (pos.X == -1)
+                return;
             Point old = perso.getCasePos(num);
             if (map.getPerso(old) == num)
                 map.setPerso(old, -1);
@@ -365,7 +371,7 @@ namespace Diplomatie
         }
 
         /// <summary>
-        /// A free cell close to the centre of town t.
+        /// A free cell close to the centre of town t, or (-1, -1) when there is none.
         /// </summary>
         private Point nearTown(int t)
         {

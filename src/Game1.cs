@@ -538,9 +538,10 @@ namespace Diplomatie
          */
         public void resetPlayer(int player)
         {
-            for (int numP = 0; numP < 4; numP++)
-                deletePlayer(numP);
             addPlayer(player);
+            for (int numP = 0; numP < 4; numP++)
+                if (numP != player)
+                    deletePlayer(numP);
         }
 
 
@@ -624,9 +625,7 @@ namespace Diplomatie
             try
             {
                 String buf = D.getTexte().getTexte(154);
-                // This looks up SignedInGamers with the int slot, while the other methods use
-                // GControl.playerNum[player]. A null gamer throws here and the catch swallows it.
-                SignedInGamer signedInGamer = Gamer.SignedInGamers[player];
+                SignedInGamer signedInGamer = Gamer.SignedInGamers[GControl.playerNum[player]];
                 if (signedInGamer.Privileges.AllowCommunication != GamerPrivilegeSetting.Blocked)
                 {
                     Guide.ShowComposeMessage(GControl.playerNum[player], buf, null);

@@ -599,6 +599,9 @@ namespace Diplomatie
                     if (checkPress(player, "start", true))
                     {
                         G.deletePlayer(player);
+                        // The joiner block below reads the same press: it must not add the player
+                        // back.
+                        return;
                     }
 
                     //Si le Joueur Rejoint

@@ -479,7 +479,7 @@ namespace Diplomatie
                 pos.X = (R.Next(10) + 1) * 10 + 5;
                 pos.Y = (R.Next(10) + 1) * 10 + 5;
 
-                int i = D.dirNb;
+                int i = R.Next(D.dirNb);
                 direction = D.getMap().getDirection(i);
 
                 drawMontainLine(pos, direction);

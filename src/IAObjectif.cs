@@ -719,7 +719,7 @@ namespace Diplomatie
             // The shooting range grows with DEX: DEX 0 to 4 gives 1, and DEX 10 gives 3.
             int dex = D.getPerso().getDEX(perso)/5 + 1;
 
-            int distance = D.getMap().getCaseDistance(pos, p3);
+            int distance = D.getMap().getDistance(D.getPerso().getCasePos(perso), p3);
 
             if (D.getMap().isFreeWithDeco(p3) && caseAllowed(perso, p3) && distance <= dex)
             {

@@ -472,18 +472,23 @@ namespace Diplomatie
             }
             return free;
         }
+        /// <summary>
+        /// Returns (-1, -1) when 1000 tries find no free tile in the window.
+        /// </summary>
         internal Point getTeleportPos(Point pos, int val)
         {
             bool free = false;
             Point result = new Point(-1, -1);
-            while (!free)
+            Random r = new Random();
+            for (int tries = 0; !free && tries < 1000; tries++)
             {
-                Random r = new Random();
                 // Each offset falls in [-val, val - 1]. For example, val = 3 gives -3 to 2 on each
                 // axis, so the spread is not symmetric.
                 result = new Point(pos.X + (r.Next(val * 2) - val), pos.Y + (r.Next(val * 2) - val));
                 if (D.getMap().isFree(result)) free = true;
             }
+            if (!free)
+                return new Point(-1, -1);
             return result;
         }
         internal bool hasRessources(Point pos, int dist)

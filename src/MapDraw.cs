@@ -240,7 +240,10 @@ namespace Diplomatie
         /// </summary>
         public void generateMiniMap()
         {
-            // Builds one pixel per tile; the texture is rebuilt entirely on every call.
+            // Builds one pixel per tile; the texture is rebuilt entirely on every call, and the old
+            // one is released.
+            if (DS.IMiniMap != null)
+                DS.IMiniMap.Dispose();
             DS.IMiniMap = new Texture2D(G.getGraphics(), G.mapSize.X, G.mapSize.Y);
             // Pixel index is x + y * width, for example (3, 2) on a map 50 wide is 103.
             Color[] minimap = new Color[G.mapSize.X * G.mapSize.Y];

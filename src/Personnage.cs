@@ -166,6 +166,8 @@ namespace Diplomatie
         { //Createur de perso
             int num = addPerso(type, camp, pos);
             this.town[num] = town;
+            // The stats depend on the town's barracks, so they are set again for this town.
+            setCarac(num);
             return (num);
         }
 

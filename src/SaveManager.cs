@@ -19,6 +19,7 @@ namespace Diplomatie
         public bool[] under, legend, best, victory;
         private bool saving, loading = false;
         private bool full;
+        private bool retried;
         private int music = 5;
         private int sound = 5;
 
@@ -81,6 +82,7 @@ namespace Diplomatie
                 {
                     string saveName = G.gameName;
                     StorageContainer container = OpenContainer(device, G.gameName);
+                    using (container)
                     using (Stream stream = container.OpenFile(saveName + ".sav", FileMode.Open))
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(SaveInfo));
@@ -89,26 +91,34 @@ namespace Diplomatie
                             SI = (SaveInfo)serializer.Deserialize(stream);
                             loadData();
                         }
-                        catch { }
+                        catch
+                        {
+                            // The catch below ends the load and tells of it.
+                            throw;
+                        }
                     }
-                    container.Dispose();
 
                 }
+                else
+                    loading = false;
 
             }
             catch
             {
                 loading = false;
                 Console.Write("can't load\n");
-                // When the load throws, a full load with a known map save is started again, but
-                // only while the menu is still showing. Otherwise the background music is started
-                // here, since loadData never reached its own call.
+                // When the load throws, a full load with a known map save is started again once,
+                // but only while the menu is still showing. Otherwise the background music is
+                // started here, since loadData never reached its own call.
                 if (bigSave && full)
                 {
-                    if (G.inMenu)
+                    if (G.inMenu && !retried)
                     {
+                        retried = true;
                         charger(full);
                     }
+                    else
+                        retried = false;
                 }
                 else
                 {
@@ -144,6 +154,7 @@ namespace Diplomatie
                     saveData();
                     StorageContainer container = OpenContainer(device, G.gameName);
                     //save container
+                    using (container)
                     using (Stream stream = container.OpenFile(saveName + ".sav", FileMode.Create))
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(SaveInfo));
@@ -156,11 +167,13 @@ namespace Diplomatie
                             Console.Write("can't save\n");
                         }
                     }
-                    container.Dispose();
 
                 }
             }
-            catch { }
+            catch
+            {
+                Console.Write("can't save\n");
+            }
             saving = false; ;
         }
 

@@ -58,7 +58,7 @@ namespace Diplomatie
             loadTexte();
             loadDialogue();
             trained = new int[6];
-            kill = new int[4, 8, 8];
+            kill = new int[4, 8, 16];
             gatherT = new int[2];
             gatherP = new int[4];
             seed = new int[2];
@@ -689,7 +689,7 @@ namespace Diplomatie
         {
             int nb = 0;
             for (int i = 0; i < 8; i++)
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < 16; j++)
                     nb += kill[numP, i, j];
             return nb;
         }

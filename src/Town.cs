@@ -297,7 +297,7 @@ namespace Diplomatie
             Point ground = D.getMap().getGround(post);
             int deco = D.getMap().getDeco(post);
 
-            if (ground.X != 5 && ground.Y == 0 && deco % 8 < 3)
+            if (ground.X != 5 && ground.X != 7 && ground.Y == 0 && deco % 8 < 3)
             {
                 D.getMap().setDeco(post, -2);
                 return true;
@@ -655,6 +655,8 @@ namespace Diplomatie
                             int t = getJob(j);
                             Point p = getPos(i);
                             p = D.getMap().getTeleportPos(p, 5);
+                            if (p.X == -1)
+                                continue;
                             int persoNum = D.addPerso(t, camp[i], p, i);
                             ressource[i, 1] -= D.villagerCost;
 
@@ -924,7 +926,7 @@ namespace Diplomatie
             {
                 addHouse(i, BPos);
             }
-            if (building[i] == 2 || building[i] == 5)
+            else if (building[i] == 2 || building[i] == 5)
             {
                 int n = checkEnnemyNeightbor(i);
                 if (n == 0 && marketNb[i] == 0)

@@ -113,9 +113,8 @@ namespace Diplomatie
             if (caseEnd[i].Y > G.mapSize.Y + 2)
                 caseEnd[i].Y = G.mapSize.Y + 2;
 
-            // end adds the unscaled screen size, not the scaled world size used for caseEnd.
-            end[i].X = pos[i].X + size.X;
-            end[i].Y = pos[i].Y + size.Y;
+            end[i].X = pos[i].X + (int)(size.X / G.masterScale);
+            end[i].Y = pos[i].Y + (int)(size.Y / G.masterScale);
         }
 
         internal Point getStartCase(int i)

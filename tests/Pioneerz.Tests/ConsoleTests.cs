@@ -38,6 +38,8 @@ namespace Pioneerz.Tests
         [Fact]
         public void SavedWorldLoadsBack()
         {
+            // Play's own setting of the folder comes first, so this test's folder stays.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Play).TypeHandle);
             string folder = Path.Combine(Path.GetTempPath(), "pioneerz-" + Guid.NewGuid());
             string home = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
@@ -93,6 +95,22 @@ namespace Pioneerz.Tests
                     Assert.Equal(12, h.getDEX(0));
                     Assert.Equal(15, h.getDEF(0));
                     Assert.False(p.G.inMenu);
+
+                    // A corrupt save from the menu, tried once more, and a load with no device
+                    // both end the load.
+                    File.WriteAllText(file, "corrupt");
+                    p.G.inMenu = true;
+                    sm.charger(true);
+                    Assert.True(Wait(() => !sm.isLoading()));
+                    Thread.Sleep(300);
+                    for (int i = 0; i < 20; i++)
+                    {
+                        Assert.False(sm.isLoading());
+                        Thread.Sleep(10);
+                    }
+                    sm.device = null;
+                    sm.charger(false);
+                    Assert.True(Wait(() => !sm.isLoading()));
                 }
             }
             finally
@@ -130,6 +148,19 @@ namespace Pioneerz.Tests
                 p.Pad(0, Buttons.A);
                 p.Pad(0, Buttons.DPadDown);
                 p.Pad(0, Buttons.A);
+                p.Pad(0, Buttons.A);
+                p.Pad(1, Buttons.Start);
+                Assert.True(p.D.isPlaying(1));
+                // Start again leaves the team page; B there sends player 0 back to the settings
+                // alone.
+                p.Pad(1, Buttons.Start);
+                Assert.False(p.D.isPlaying(1));
+                p.Pad(1, Buttons.Start);
+                p.Pad(0, Buttons.B);
+                Assert.Equal(3, p.M.getPage(0));
+                Assert.Equal(1, p.G.playerNb);
+                Assert.True(p.D.isPlaying(0));
+                Assert.False(p.D.isPlaying(1));
                 p.Pad(0, Buttons.A);
                 p.Pad(1, Buttons.Start);
                 Assert.True(p.D.isPlaying(1));

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Diplomatie;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -90,6 +91,26 @@ namespace Pioneerz.Tests
                 p.D.dropRessources(0);
                 Assert.Equal(h.getCamp(0), t.getCamp(town));
                 Assert.Equal(14, p.D.getMap().getDeco(t.getPos(town)));
+
+                // A runner of a town with one barrack has the high paladin's stats, even in a slot
+                // last held by a unit of no town.
+                t.addBarrack(town, p.Free(new Point(30, 30), x => true));
+                int w = p.D.addPerso(5, h.getCamp(0), p.Free(new Point(30, 30), x => true), -1);
+                p.D.deletePerso(w);
+                int runner = p.D.addPerso(5, h.getCamp(0), p.Free(new Point(30, 30), x => true), town);
+                Assert.Equal(w, runner);
+                Assert.Equal(15, h.getSTR(runner));
+
+                // With no free cell by the town, no villager comes and no food is spent.
+                Point q = t.getPos(town);
+                for (int x = q.X - 5; x < q.X + 5; x++)
+                    for (int y = q.Y - 5; y < q.Y + 5; y++)
+                        if (p.D.getMap().isFree(new Point(x, y)))
+                            p.D.getMap().setPerso(new Point(x, y), runner);
+                t.giveRessource(town, 1, 100);
+                int food = t.getRessource(town, 1);
+                Assert.True(Task.Run(() => t.updateLow()).Wait(5000));
+                Assert.Equal(food, t.getRessource(town, 1));
             }
         }
 

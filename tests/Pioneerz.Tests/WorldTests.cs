@@ -124,6 +124,13 @@ namespace Pioneerz.Tests
                     p.D.updateLow();
                 Assert.Equal(8, t.getBuildingNb(town));
                 Assert.Equal(16, t.getMaxHabitant(town));
+                // Each of the six houses stands on the map.
+                int houses = 0;
+                for (int x = t.getPos(town).X - 8; x < t.getPos(town).X + 8; x++)
+                    for (int y = t.getPos(town).Y - 8; y < t.getPos(town).Y + 8; y++)
+                        if (p.D.getMap().getDeco(new Point(x, y)) == 12)
+                            houses++;
+                Assert.Equal(6, houses);
                 Assert.True(t.getHabitantNb(town) > 4);
                 Assert.Equal(1, t.getMarketNb(town));
                 Assert.Equal(1, t.getMaxedTownNb(camp));
