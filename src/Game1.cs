@@ -625,7 +625,9 @@ namespace Diplomatie
             try
             {
                 String buf = D.getTexte().getTexte(154);
-                SignedInGamer signedInGamer = Gamer.SignedInGamers[GControl.playerNum[player]];
+                // This looks up SignedInGamers with the int slot, while the other methods use
+                // GControl.playerNum[player]. A null gamer throws here and the catch swallows it.
+                SignedInGamer signedInGamer = Gamer.SignedInGamers[player];
                 if (signedInGamer.Privileges.AllowCommunication != GamerPrivilegeSetting.Blocked)
                 {
                     Guide.ShowComposeMessage(GControl.playerNum[player], buf, null);

@@ -44,6 +44,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             get { return null; }
         }
+
+        public SignedInGamer this[int index]
+        {
+            get { return null; }
+        }
     }
 
     public class SignedInGamer : Gamer
