@@ -213,14 +213,14 @@ namespace Diplomatie
                         c = DS.getTownColor(camp);
                         // A town with an owner gets a 0.325 dot shifted by -0.5 to centre it on
                         // the tile. A town with camp -1 gets a larger 0.5 dot shifted by -1.
-                        posToDraw = new Vector2(mapPos.X + ((float)towni.X * 1.5f - 0.5f) * scale, mapPos.Y + ((float)towni.Y * 1.5f - 0.5f) * scale);
+                        posToDraw = new Vector2(mapPos.X + (towni.X * 1.5f - 0.5f) * scale, mapPos.Y + (towni.Y * 1.5f - 0.5f) * scale);
 
                         DS.draw(batch, DS.IPixel, posToDraw, c, 0.325f * scale, 0, false);
                     }
                     else
                     {
                         c = DS.getTownColor(camp);
-                        posToDraw = new Vector2(mapPos.X + ((float)towni.X * 1.5f - 1) * scale, mapPos.Y + ((float)towni.Y * 1.5f - 1) * scale);
+                        posToDraw = new Vector2(mapPos.X + (towni.X * 1.5f - 1) * scale, mapPos.Y + (towni.Y * 1.5f - 1) * scale);
 
                         DS.draw(batch, DS.IPixel, posToDraw, c, 0.5f * scale, 0, false);
 
@@ -236,7 +236,7 @@ namespace Diplomatie
                     Point towni = D.getPerso().getCasePos(player);
                     int camp = D.getPerso().getCamp(player);
                     c = DS.getTownColor(camp);
-                    posToDraw = new Vector2(mapPos.X + ((float)towni.X * 1.5f ) * scale, mapPos.Y + ((float)towni.Y * 1.5f ) * scale);
+                    posToDraw = new Vector2(mapPos.X + (towni.X * 1.5f ) * scale, mapPos.Y + (towni.Y * 1.5f ) * scale);
                     DS.draw(batch, DS.IPixel, posToDraw, c, 0.25f * scale, 0, false);
                 }
             }
@@ -253,7 +253,7 @@ namespace Diplomatie
                     if (camp < 8) //joueur
                     {
                         c = DS.getTownColor(camp);
-                        posToDraw = new Vector2(mapPos.X + ((float)towni.X * 1.5f) * scale, mapPos.Y + ((float)towni.Y * 1.5f ) * scale);
+                        posToDraw = new Vector2(mapPos.X + (towni.X * 1.5f) * scale, mapPos.Y + (towni.Y * 1.5f ) * scale);
                         DS.draw(batch, DS.IPixel, posToDraw, c, 0.1f * scale, 0, false);
                     }
                     else
@@ -263,8 +263,8 @@ namespace Diplomatie
                         if (type % 4 != 0)
                         {
                             c = DS.getTownColor(-1);
-                            float sizeScale = ((float)(type % 4)*0.1f);
-                            posToDraw = new Vector2(mapPos.X + ((float)towni.X * 1.5f ) * scale, mapPos.Y + ((float)towni.Y * 1.5f ) * scale);
+                            float sizeScale = ((type % 4)*0.1f);
+                            posToDraw = new Vector2(mapPos.X + (towni.X * 1.5f ) * scale, mapPos.Y + (towni.Y * 1.5f ) * scale);
                             DS.draw(batch, DS.IPixel, posToDraw, c, sizeScale * scale, 0, false);
                         }
                     }
@@ -1102,7 +1102,7 @@ namespace Diplomatie
 			// Targets depend on the world size: n = X+2. Allied towns need n*n*3/4 in integer
 			// division, so for X=1 that is 27/4 = 6. Maxed towns need n (3), and kills need n*n
 			// (9).
-			int totalAlledTownNeeded = (int)((D.getWorld().X+2)*(D.getWorld().X+2)*3/4);
+			int totalAlledTownNeeded = (D.getWorld().X+2)*(D.getWorld().X+2)*3/4;
 			int totalMaxedTownNeeded = D.getWorld().X+2;
 			int totalKill = (D.getWorld().X+2)*(D.getWorld().X+2);
 

@@ -426,7 +426,7 @@ namespace Diplomatie
             float vit = 1 / (float)6;
             // Frame from remaining time: 25 gives frame 0, 5 gives frame 4; frames run over 5
             // columns.
-            int num = (int)(25 - temps) / 5;
+            int num = (25 - temps) / 5;
             DS.setRectangle(DS.IAttack[graph], num, 0, 5, 1);
             DS.draw(batch, DS.IAttack[graph], screenPos, Color.White, vit, 0);
         }

@@ -156,8 +156,8 @@ namespace Diplomatie
             float factorSize = 0.75f; sizeY = DS.IPerso[persoType].Height / 4;
             if (persoType >= 16) //si c'est une unité
             {
-                if ((int)(persoType - 16) % 4 == 0) { factorSize *= 0.75f; }
-                if ((int)(persoType - 16) % 4 == 2) { factorSize *= 1.25f; }
+                if ((persoType - 16) % 4 == 0) { factorSize *= 0.75f; }
+                if ((persoType - 16) % 4 == 2) { factorSize *= 1.25f; }
             }
             sizeY = (int)(sizeY * factorSize);
 

@@ -398,8 +398,8 @@ namespace Diplomatie
         {
             if (obj.X != -1)
             {
-                objectif[num].X = ((int)obj.X * G.caseSize.X + (G.caseSize.X / 2));
-                objectif[num].Y = ((int)obj.Y * G.caseSize.Y + (G.caseSize.Y / 2));
+                objectif[num].X = (obj.X * G.caseSize.X + (G.caseSize.X / 2));
+                objectif[num].Y = (obj.Y * G.caseSize.Y + (G.caseSize.Y / 2));
             }
             else
             {

@@ -87,8 +87,8 @@ namespace Diplomatie
                  + 2 * G.caseSize.Y)
                 pos[i].Y = (int)( maxSize.Y - (size.Y / G.masterScale) + 2* G.caseSize.Y);
 
-            casePos[i].X = (int)( pos[i].X / G.caseSize.X) ;
-            casePos[i].Y = (int)( pos[i].Y / G.caseSize.Y) ;
+            casePos[i].X = pos[i].X / G.caseSize.X;
+            casePos[i].Y = pos[i].Y / G.caseSize.Y;
         }
 
         /// <summary>
