@@ -70,7 +70,6 @@ namespace Diplomatie
                 int h = D.getMap().getPerso(p);
                 if(h != -1 && D.getPerso().isAlive(h))
                 {
-                    int type = D.getPerso().getType(h);
                     int comp = D.getPerso().getCamp(h);
                     int camp = D.getPerso().getCamp(perso[num]);
                     // Units of the shooter's own camp let the bullet pass through.

@@ -114,7 +114,6 @@ namespace Diplomatie
                     {
                         Point temp;
 
-                        temp = new Point();
                         int nb = 0;
                         for (int i = 0; i < 3; i++)
                         {
@@ -465,13 +464,12 @@ namespace Diplomatie
         private void generateMontains()
         {
             count = 0;
-            wanted = G.mapSize.X * G.mapSize.Y / 10; ;
+            wanted = G.mapSize.X * G.mapSize.Y / 10;
 
             Point pos;
             pos = new Point();
 
             Point direction;
-            direction = new Point();
 
             while (count < wanted)
             {
@@ -494,7 +492,6 @@ namespace Diplomatie
         private void drawMontainLine(Point pos, Point direction)
         {
             Point width;
-            width = new Point();
 
             if (direction.X == 0)
             {
@@ -556,7 +553,6 @@ namespace Diplomatie
             }
 
             Point temp;
-            temp = new Point();
 
             for (int width = 0; width < 10; width++)
             {

@@ -168,8 +168,6 @@ namespace Diplomatie
 
         private void launch(int perso)
         {
-            int type = D.getPerso().getType(perso);
-
             // cherche le chemin le plus cours pour l'objectif
             if (path[perso, sight, sight] == -1)
             {

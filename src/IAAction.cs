@@ -175,7 +175,6 @@ namespace Diplomatie
 
         private void tryAttack(int perso, int but)
         {
-            int type = D.getPerso().getType(perso);
             int camp = D.getPerso().getCamp(perso);
 
             bool attack = false;
@@ -207,7 +206,6 @@ namespace Diplomatie
 
         private void tryHeal(int perso, int but)
         {
-            int type = D.getPerso().getType(perso);
             int camp = D.getPerso().getCamp(perso);
 
             bool attack = false;

@@ -41,9 +41,6 @@ namespace Diplomatie
         ////////////////////////////////////////////////////////////////////////
         private bool setObjectif(int perso)
         {
-            // This Random instance is never used; the randomness used here comes from
-            // D.getRandom().
-            Random random = new Random();
             bool empty = false;
 
             int type = D.getPerso().getType(perso);
@@ -187,7 +184,6 @@ namespace Diplomatie
                 {
                     int food = D.getTown().getRessource(town, 0);
                     int wood = D.getTown().getRessource(town, 1);
-                    int pop = D.getTown().getHabitantNb(town) / 3;
 
                     if (type == 4)
                     {
@@ -550,7 +546,6 @@ namespace Diplomatie
                             // set no goal and the search is retried.
                             if (caseAllowed(perso, p2) && random.Next(10) == 0)
                             {
-                                int v = D.getMap().getDistance(pCaseMap, p2);
                                 Point p3 = getPathPos(perso, p2);
 
                                 if (type >= 16 || D.getMap().inQGArea(perso, p2))
@@ -575,7 +570,6 @@ namespace Diplomatie
             {
                 for (int y = -sight; y <= sight; y++)
                 {
-                    Point pPath2 = new Point(sight + x, sight + y);
                     Point pMap = new Point(pos.X + x, pos.Y + y);
 
                     // Looks over the whole sight square, skipping the healer's own cell.
@@ -633,7 +627,6 @@ namespace Diplomatie
             {
                 for (int y = -sight / 2; y <= sight/ 2; y++)
                 {
-                    Point pPath2 = new Point(sight + x, sight + y);
                     Point pMap = new Point(pos.X + x, pos.Y + y);
 
                     if (D.getMap().inBorder(pMap))
@@ -682,7 +675,6 @@ namespace Diplomatie
             {
                 for (int y = -lrange; y <= lrange; y++)
                 {
-                    Point pPath2 = new Point(sight + x, sight + y);
                     Point pMap = new Point(pos.X + x, pos.Y + y);
 
                     if (D.getMap().inBorder(pMap))
@@ -795,8 +787,6 @@ namespace Diplomatie
             while (path[perso, sight, sight] == -1 && listPos != -1 && k < 100)
             {
                 // donnée de la liste
-                int val = valList[listPos];
-                int dist = distList[listPos];
                 Point position = posList[listPos];
 
                 Point pCase = getMapPos(perso, position);
@@ -883,18 +873,6 @@ namespace Diplomatie
                     {
                         newSize = i;
                     }
-                }
-
-                // This offset is computed but unused; getDistance gives the same Manhattan
-                // distance.
-                Point p3 = new Point(pos.X - sight, pos.Y - sight);
-                if (p3.X < 0)
-                {
-                    p3.X = -p3.X;
-                }
-                if (p3.Y < 0)
-                {
-                    p3.Y = -p3.Y;
                 }
 
                 distList[newSize] = getDistance(pos);

@@ -160,8 +160,6 @@ namespace Diplomatie
             int stoneC = 0;
             Point voisin = new Point();
             Point pos = new Point(D.getRandom().Next(G.mapSize.X), D.getRandom().Next(G.mapSize.Y));
-            woodC = 0;
-            stoneC = 0;
             // The growth chance rises with the world index. For example, world X = 0 gives (0+2)^2
             // = 4, so a 4/16 chance. X = 2 gives 16, so growth is tried every time.
             int worldF = D.getWorld().X + 2;

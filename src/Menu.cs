@@ -87,7 +87,6 @@ namespace Diplomatie
             if (page == 4)
             {
                 int music = G.getSaveManager().getMusic();
-                int sound = G.getSaveManager().getSound();
                 // On the options page the cursor starts with X on the stored music level.
                 setCurseur(player, new Point(music, 0));
                 buttonNb[4] = new Point(11, 3);

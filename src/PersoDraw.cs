@@ -53,7 +53,6 @@ namespace Diplomatie
                             if (numP != -1)
                             {
                                 Point persoPos = D.getPerso().getPos(numP);
-                                int persoType = D.getPerso().getType(numP);
                                 Vector2 persoPosAff = new Vector2();
                                 // Converts the unit's pixel position to screen space, with a small
                                 // fixed offset of 2 and 4 pixels.
@@ -87,7 +86,6 @@ namespace Diplomatie
                 Point degats = D.getPerso().getDegats(numP, numD);
                 if (degats.Y >= 0)
                 {
-                    int type = D.getPerso().getType(numP);
                     // The text rises as Y falls: at Y = 30 it sits 10 pixels higher than the base
                     // offset, at Y = 0 it sits 40 pixels higher.
                     Vector2 vPos = new Vector2(pos.X-6, pos.Y-13- (40-degats.Y));
@@ -130,7 +128,6 @@ namespace Diplomatie
 
         private void drawStar(SpriteBatch batch, int persoNum, Vector2 pos)
         {
-            int persoType = perso.getType(persoNum);
             int power = perso.getPower(persoNum);
             // Stars begin at a power of 35, which is STR + DEX + DEF. For example, a power of 47
             // gives (47 - 30) / 5 = 3 stars, spaced 6 pixels apart.
@@ -230,7 +227,6 @@ namespace Diplomatie
             // is not moving always uses the middle frame.
             if (step == 3) { step = 1; }
             if (!D.getPerso().isMoving(numPerso)) { step = 1; }
-            int persoCamp = D.getPerso().getCamp(numPerso);
             DS.setRectangle(DS.IPerso[persoType], step, direction, 3, 4);
 
             if (persoType < 16) //Si c'est un joueur

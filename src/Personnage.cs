@@ -514,7 +514,6 @@ namespace Diplomatie
             {
                 degats[num, 0].X = val;
                 degats[num, 0].Y = 30;
-                stop = true;
             } //Si les 8 tiles sont pleines
         }
 

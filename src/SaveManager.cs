@@ -86,16 +86,8 @@ namespace Diplomatie
                     using (Stream stream = container.OpenFile(saveName + ".sav", FileMode.Open))
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(SaveInfo));
-                        try
-                        {
-                            SI = (SaveInfo)serializer.Deserialize(stream);
-                            loadData();
-                        }
-                        catch
-                        {
-                            // The catch below ends the load and tells of it.
-                            throw;
-                        }
+                        SI = (SaveInfo)serializer.Deserialize(stream);
+                        loadData();
                     }
 
                 }
@@ -174,7 +166,7 @@ namespace Diplomatie
             {
                 Console.Write("can't save\n");
             }
-            saving = false; ;
+            saving = false;
         }
 
         private void saveData()

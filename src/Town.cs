@@ -781,8 +781,7 @@ namespace Diplomatie
                     Random r = D.getRandom();
                     int t = 0;
                     Point BPos = new Point(pos[i].X + r.Next(s) - d, pos[i].Y + r.Next(s) - d);
-                    Point Dec = new Point();
-                    Dec = D.getMap().getDecalage(BPos, pos[i]);
+                    Point Dec = D.getMap().getDecalage(BPos, pos[i]);
                     if (Dec.X < 0)
                     {
                         Dec.X = -Dec.X;
