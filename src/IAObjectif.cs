@@ -182,8 +182,8 @@ namespace Diplomatie
                 // if dont go to a objectif, go to a new objectif
                 if (objectifTown == -1)
                 {
-                    int food = D.getTown().getRessource(town, 0);
-                    int wood = D.getTown().getRessource(town, 1);
+                    int wood = D.getTown().getRessource(town, 0);
+                    int food = D.getTown().getRessource(town, 1);
 
                     if (type == 4)
                     {
@@ -235,12 +235,10 @@ namespace Diplomatie
                     // ask a objectif
                     else if (objectifTown == -1)
                     {
-                        int food = D.getTown().getRessource(town, 0);
-                        int wood = D.getTown().getRessource(town, 1);
+                        int food = D.getTown().getRessource(town, 1);
 
-                        // Setting out requires wood of at least twice villagerCost; food is read
-                        // but not used.
-                        if (type == 5 && wood >= D.villagerCost * 2)
+                        // Setting out requires food of at least twice villagerCost.
+                        if (type == 5 && food >= D.villagerCost * 2)
                         {
                             empty = setObjectifTown(perso);
 

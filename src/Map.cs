@@ -156,8 +156,8 @@ namespace Diplomatie
         }
         private void croissanceDeco()
         {
+            int foodC = 0;
             int woodC = 0;
-            int stoneC = 0;
             Point voisin = new Point();
             Point pos = new Point(D.getRandom().Next(G.mapSize.X), D.getRandom().Next(G.mapSize.Y));
             // The growth chance rises with the world index. For example, world X = 0 gives (0+2)^2
@@ -173,23 +173,23 @@ namespace Diplomatie
                         for (int i = 0; i < D.dirNb; i++)
                         {
                             voisin = getVoisin(pos, i);
-                            // Each neighbouring stone or wood adds 2 to its count, so neighbours
+                            // Each neighbouring wood or food adds 2 to its count, so neighbours
                             // make more of the same resource grow.
-                            if (voisin.X != -1 && getDeco(voisin) == 1) stoneC += 2;
-                            if (voisin.X != -1 && getDeco(voisin) == 2) woodC += 2;
+                            if (voisin.X != -1 && getDeco(voisin) == 1) woodC += 2;
+                            if (voisin.X != -1 && getDeco(voisin) == 2) foodC += 2;
                         }
                         if (ground[pos.X, pos.Y].X != 7)
                         {
-                            // With no resource neighbours, r < 1 gives stone (1/64) and r < 2
-                            // gives wood (1/64). With one stone neighbour, stoneC = 2, so stone
+                            // With no resource neighbours, r < 1 gives wood (1/64) and r < 2
+                            // gives food (1/64). With one wood neighbour, woodC = 2, so wood
                             // needs r < 17, a 17/64 chance.
                             int r = R.Next(64);
-                            if (r < stoneC * 8 + 1)
+                            if (r < woodC * 8 + 1)
                             {
                                 setDeco(pos, 1);
                                 return;
                             }
-                            if (r < stoneC * 8 + woodC * 8 + 2)
+                            if (r < woodC * 8 + foodC * 8 + 2)
                             {
                                 setDeco(pos, 2);
                                 return;
@@ -197,7 +197,7 @@ namespace Diplomatie
                         }
                         else
                         {
-                            // Ground type 7 always gets wood when a free tile there is picked. Its
+                            // Ground type 7 always gets food when a free tile there is picked. Its
                             // quantity is 1 from setDeco plus 5, so 6.
                             setDeco(pos, 2);
                             addQuantity(pos, 5);
@@ -207,7 +207,7 @@ namespace Diplomatie
                 }
                 else if (getDeco(pos) == 1)
                 {
-                    // Stone only regrows while no unit stands on it. On ground type 7 it gains 4
+                    // Wood only regrows while no unit stands on it. On ground type 7 it gains 4
                     // instead of 2.
                     if (perso[pos.X, pos.Y] == -1)
                     {
@@ -251,7 +251,7 @@ namespace Diplomatie
             if (ground[pos.X, pos.Y].Y == 0 && ground[pos.X, pos.Y].X != 5)
             {
                 deco[pos.X, pos.Y] = val;
-                // A new stone or wood tile always starts with quantity 1.
+                // A new wood or food tile always starts with quantity 1.
                 if (val == 1 || val == 2) quantity[pos.X, pos.Y] = 1;
                 if (val == 0) resetQuantity(pos);
             }
@@ -491,23 +491,23 @@ namespace Diplomatie
         }
         internal bool hasRessources(Point pos, int dist)
         {
-            int stoneC = 0;
             int woodC = 0;
+            int foodC = 0;
             Point posO;
-            // Scans an 11x11 square around pos. Both stone and wood must appear at least once.
+            // Scans an 11x11 square around pos. Both wood and food must appear at least once.
             for (int i = pos.X - 5; i <= pos.X + 5; i++)
             {
                 for (int j = pos.Y - 5; j <= pos.Y + 5; j++)
                 {
                     posO = new Point(i, j);
                     if (!inBorder(posO)) continue;
-                    // Counts deco values whose value % 8 is 1 (stone) or 2 (wood) with value / 8
-                    // below 4. For stone those are 1, 9, 17 and 25.
-                    if (deco[posO.X, posO.Y] % 8 == 1 && deco[posO.X, posO.Y] / 8 < 4) stoneC++;
-                    if (deco[posO.X, posO.Y] % 8 == 2 && deco[posO.X, posO.Y] / 8 < 4) woodC++;
+                    // Counts deco values whose value % 8 is 1 (wood) or 2 (food) with value / 8
+                    // below 4. For wood those are 1, 9, 17 and 25.
+                    if (deco[posO.X, posO.Y] % 8 == 1 && deco[posO.X, posO.Y] / 8 < 4) woodC++;
+                    if (deco[posO.X, posO.Y] % 8 == 2 && deco[posO.X, posO.Y] / 8 < 4) foodC++;
                 }
             }
-            if (woodC != 0 && stoneC != 0) return true;
+            if (foodC != 0 && woodC != 0) return true;
             return false;
         }
         internal int getTown(Point pos)

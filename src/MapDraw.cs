@@ -371,8 +371,8 @@ namespace Diplomatie
                 // Deco 46 also shows the town's resource 1 against 45 with an icon above the tile.
                 if (deco == 46)
                 {
-                    int gold = D.getTown().getRessource(townNb, 1);
-                    DS.DrawTexte(batch, gold + "/45", new Vector2(screenPos.X - 0.25f * G.caseSize.X, screenPos.Y - G.caseSize.Y * 1.25f), Color.Black, 0.4f);
+                    int food = D.getTown().getRessource(townNb, 1);
+                    DS.DrawTexte(batch, food + "/45", new Vector2(screenPos.X - 0.25f * G.caseSize.X, screenPos.Y - G.caseSize.Y * 1.25f), Color.Black, 0.4f);
                     DS.setRectangle(DS.IIcon, 9, 10, 16, 16);
                     DS.draw(batch, DS.IIcon, new Vector2(screenPos.X - 0.8f * G.caseSize.X, screenPos.Y - G.caseSize.Y * 1.25f), Color.White, 0.75f, 0);
                 }
