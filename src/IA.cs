@@ -94,7 +94,7 @@ namespace Diplomatie
                 {
                     // Characters 0 to 3 are left to their player while that player is playing;
                     // everyone else, and those slots when unplayed, run the AI.
-                    if ((i < 4) == false || D.isPlaying(i) == false)
+                    if (i >= 4 || !D.isPlaying(i))
                     {
                         checkLostPNJ(i);
                         launch(i);

@@ -39,8 +39,8 @@ namespace Diplomatie
                     // direction order supplies the town.
                     for (int i = 0; i < 4; i++)
                     {
-                        int dirPerso = D.dirPersoToDirMap(i);
-                        Point p2 = D.getMap().getVoisin(pCase, dirPerso);
+                        int dirMap = D.dirPersoToDirMap(i);
+                        Point p2 = D.getMap().getVoisin(pCase, dirMap);
                         int deco = D.getMap().getDeco(p2);
 
                         if (D.isQGDeco(deco))
@@ -181,8 +181,8 @@ namespace Diplomatie
             Point pCase = D.getPerso().getCasePos(perso);
             for (int i = 0; i < 4; i++)
             {
-                int dirPerso = D.dirPersoToDirMap(i);
-                Point pTarget = D.getMap().getVoisin(pCase, dirPerso);
+                int dirMap = D.dirPersoToDirMap(i);
+                Point pTarget = D.getMap().getVoisin(pCase, dirMap);
 
                 // est dans la map
                 if (pTarget.X != -1)
@@ -212,8 +212,8 @@ namespace Diplomatie
             Point pCase = D.getPerso().getCasePos(perso);
             for (int i = 0; i < 4; i++)
             {
-                int dirPerso = D.dirPersoToDirMap(i);
-                Point pTarget = D.getMap().getVoisin(pCase, dirPerso);
+                int dirMap = D.dirPersoToDirMap(i);
+                Point pTarget = D.getMap().getVoisin(pCase, dirMap);
 
                 // est dans la map
                 if (pTarget.X != -1)

@@ -11,15 +11,15 @@ namespace Diplomatie
         // search a new path for the perso (limited to the "sight")
         private void searchObjectif(int perso)
         {
-            bool empty = false;
+            bool found = false;
             resetPath(perso);
             resetList();
 
             // setObjectif marks the goal cells with 0 and returns true when at least one was
             // marked.
-            empty = setObjectif(perso);
+            found = setObjectif(perso);
 
-            if (empty)
+            if (found)
             {
                 // A centre already at 0 means the character stands on a goal, so -2 is stored as
                 // the objective instead of walking. launch only acts when X is -48, so this value
@@ -41,7 +41,7 @@ namespace Diplomatie
         ////////////////////////////////////////////////////////////////////////
         private bool setObjectif(int perso)
         {
-            bool empty = false;
+            bool found = false;
 
             int type = D.getPerso().getType(perso);
 
@@ -49,18 +49,18 @@ namespace Diplomatie
             {
                 // Errands run only for camps 0 to 7. The lines below may overwrite the result, so
                 // feeding types reset it through setNoObjectif.
-                empty = setErrandIA(perso);
+                found = setErrandIA(perso);
             }
 
             if (type >= 16 && type % 4 == 0)
             {
-                empty = setNoObjectif(perso);
+                found = setNoObjectif(perso);
             }
 
             int ressource = D.getPerso().getRessource(perso);
             // Combat goals are searched only for characters without a resource, and only when no
             // errand was set. |= keeps any success across several attack slots.
-            if (empty == false && ressource == -1)
+            if (found == false && ressource == -1)
             {
                 int nbAttack = D.getPerso().getAttackNb(perso);
 
@@ -72,7 +72,7 @@ namespace Diplomatie
                     int special = attackInfo.getSpecial(typeAttack);
                     if (special == 9)
                     {
-                        empty |= setObjectifHeal(perso);
+                        found |= setObjectifHeal(perso);
                     }
                     else
                     {
@@ -85,37 +85,37 @@ namespace Diplomatie
                         {
                             if (distance)
                             {
-                                empty |= setObjectifShoot(perso);
+                                found |= setObjectifShoot(perso);
                             }
                             else
                             {
-                                empty |= setObjectifAttack(perso);
+                                found |= setObjectifAttack(perso);
                             }
                         }
                     }
                 }
             }
 
-            if (empty == false && ressource != -1)
+            if (found == false && ressource != -1)
             {
                 int carry = D.getPerso().getCarry(perso);
                 if (carry == -1)
                 {
-                    empty = setGatherObjectif(perso);
+                    found = setGatherObjectif(perso);
                 }
                 else
                 {
-                    empty = setQGObjectif(perso);
+                    found = setQGObjectif(perso);
                 }
             }
 
             // Wandering is the fallback when nothing else set a goal.
-            if (empty == false)
+            if (found == false)
             {
-                empty = setNoObjectif(perso);
+                found = setNoObjectif(perso);
             }
 
-            return empty;
+            return found;
         }
 
         ////////////////////////////////////////////////////////////////////
@@ -123,7 +123,7 @@ namespace Diplomatie
         ////////////////////////////////////////////////////////////////////
         private bool setErrandIA(int perso)
         {
-            bool empty = false;
+            bool found = false;
             int camp = D.getPerso().getCamp(perso);
             int type = D.getPerso().getType(perso);
             int town = D.getPerso().getTown(perso);
@@ -174,8 +174,8 @@ namespace Diplomatie
 
                         // The objective becomes the home town, so the next search heads back.
                         D.getPerso().setObjectifTown(perso, town);
-                        empty = true;
-                        return empty;
+                        found = true;
+                        return found;
                     }
                 }
 
@@ -190,8 +190,8 @@ namespace Diplomatie
                         // ask
                         if (food >= 4 && wood >= 4)
                         {
-                            empty = setObjectifTown(perso);
-                            if (empty && type == 4)
+                            found = setObjectifTown(perso);
+                            if (found && type == 4)
                             {
                                 if (D.getPerso().getCarry(perso) == -1)
                                 {
@@ -217,7 +217,7 @@ namespace Diplomatie
                     }
                     else
                     {
-                        empty = setPathTownObjectif(perso, objectifTown);
+                        found = setPathTownObjectif(perso, objectifTown);
                     }
                 }
             }
@@ -229,7 +229,7 @@ namespace Diplomatie
                     if (type == 5 && objectifTown != -1 && D.getTown().getCamp(objectifTown) == -2)
                     {
                         D.getPerso().setObjectifTown(perso, town);
-                        empty = true;
+                        found = true;
 
                     }
                     // ask a objectif
@@ -240,9 +240,9 @@ namespace Diplomatie
                         // Setting out requires food of at least twice villagerCost.
                         if (type == 5 && food >= D.villagerCost * 2)
                         {
-                            empty = setObjectifTown(perso);
+                            found = setObjectifTown(perso);
 
-                            if (empty == true)
+                            if (found == true)
                             {
                                 D.getTexte().addWarrior(perso);
                             }
@@ -260,19 +260,19 @@ namespace Diplomatie
                         }
                         else
                         {
-                            empty = setPathTownObjectif(perso, objectifTown);
+                            found = setPathTownObjectif(perso, objectifTown);
                         }
                     }
                 }
             }
 
-            return empty;
+            return found;
         }
 
         // search an ally town around
         private bool setObjectifTown(int perso)
         {
-            bool empty;
+            bool found;
 
             int type = D.getPerso().getType(perso);
             int town = D.getPerso().getTown(perso);
@@ -307,14 +307,14 @@ namespace Diplomatie
                     {
                         if (town != town2)
                         {
-                            empty = setPathTownObjectif(perso, town2);
+                            found = setPathTownObjectif(perso, town2);
 
-                            if (empty)
+                            if (found)
                             {
                                 D.getPerso().setObjectifTown(perso, town2);
                             }
 
-                            return empty;
+                            return found;
                         }
                     }
                 }
@@ -323,14 +323,14 @@ namespace Diplomatie
                 {
                     if (camp != camp2 && camp2 < 8 && camp2 != -2)
                     {
-                        empty = setPathTownObjectif(perso, town2);
+                        found = setPathTownObjectif(perso, town2);
 
-                        if (empty)
+                        if (found)
                         {
                             D.getPerso().setObjectifTown(perso, town2);
                         }
 
-                        return empty;
+                        return found;
                     }
                 }
             }
@@ -342,7 +342,7 @@ namespace Diplomatie
         // find a path
         private bool setPathTownObjectif(int perso, int town)
         {
-            bool empty = false;
+            bool found = false;
             int distance = 50;
             Point pCase = D.getPerso().getCasePos(perso);
 
@@ -385,14 +385,14 @@ namespace Diplomatie
                             {
                                 if (D.getMap().getDeco(pMap) == -2 && D.getMap().isFree(pMap))
                                 {
-                                    empty |= setPath(perso, pPath, 0);
+                                    found |= setPath(perso, pPath, 0);
                                 }
                             }
                         }
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         ////////////////////////////////////////////
@@ -400,7 +400,7 @@ namespace Diplomatie
         ////////////////////////////////////////////
         private bool setQGObjectif(int perso)
         {
-            bool empty = false;
+            bool found = false;
             Point pos = D.getPerso().getCasePos(perso);
             int town = D.getPerso().getTown(perso);
 
@@ -429,19 +429,19 @@ namespace Diplomatie
                                 // if free cell around QG
                                 if (pCase.X != -1 && pPath.X != -1 && D.isQGDeco(decoCase) == false && D.getMap().isFree(pCase, perso))
                                 {
-                                    empty |= setPath(perso, pPath, 0);
+                                    found |= setPath(perso, pPath, 0);
                                 }
                             }
                         }
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         private bool setGatherObjectif(int perso)
         {
-            bool empty = false;
+            bool found = false;
             int town = D.getPerso().getTown(perso);
             Point pTown = D.getTown().getPos(town);
             Point pPerso = D.getPerso().getCasePos(perso);
@@ -508,18 +508,18 @@ namespace Diplomatie
                         if (deco % 8 == ressource && deco / 8 < 4 && qty > 2)
                         {
                             Point pPath = getPathPos(perso, pCase);
-                            empty |= setPath(perso, pPath, 0);
+                            found |= setPath(perso, pPath, 0);
                         }
                     }
                 }
             }
 
-            return empty;
+            return found;
         }
 
         private bool setNoObjectif(int perso)
         {
-            bool empty = false;
+            bool found = false;
 
             Point pCaseMap = D.getPerso().getCasePos(perso);
             Point pCase = new Point(sight, sight);
@@ -548,19 +548,19 @@ namespace Diplomatie
 
                                 if (type >= 16 || D.getMap().inQGArea(perso, p2))
                                 {
-                                    empty |= setPath(perso, p3, 0);
+                                    found |= setPath(perso, p3, 0);
                                 }
                             }
                         }
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         private bool setObjectifHeal(int perso)
         {
-            bool empty = false;
+            bool found = false;
             Point pos = D.getPerso().getCasePos(perso);
             int camp = D.getPerso().getCamp(perso);
 
@@ -598,7 +598,7 @@ namespace Diplomatie
                                             int type = D.getPerso().getType(perso);
                                             if (type >= 16 || D.getMap().inQGArea(perso, pMap2))
                                             {
-                                                empty |= setPath(perso, pPath, 0);
+                                                found |= setPath(perso, pPath, 0);
                                             }
                                         }
                                     }
@@ -608,7 +608,7 @@ namespace Diplomatie
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         ////////////////////////////////////////////////////////////////
@@ -616,7 +616,7 @@ namespace Diplomatie
         ////////////////////////////////////////////////////////////////
         private bool setObjectifAttack(int perso)
         {
-            bool empty = false;
+            bool found = false;
             Point pos = D.getPerso().getCasePos(perso);
             int camp = D.getPerso().getCamp(perso);
 
@@ -648,7 +648,7 @@ namespace Diplomatie
                                         int type = D.getPerso().getType(perso);
                                         if (type >= 16 || D.getMap().inQGArea(perso, pMap2))
                                         {
-                                            empty |= setPath(perso, pPath, 0);
+                                            found |= setPath(perso, pPath, 0);
                                         }
                                     }
                                 }
@@ -657,12 +657,12 @@ namespace Diplomatie
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         private bool setObjectifShoot(int perso)
         {
-            bool empty = false;
+            bool found = false;
             Point pos = D.getPerso().getCasePos(perso);
             int camp = D.getPerso().getCamp(perso);
 
@@ -691,19 +691,19 @@ namespace Diplomatie
 
                                 if (pPath.X != -1 && special != 6)
                                 {
-                                    empty |= searchObjectifShoot(perso, pPath, dir);
+                                    found |= searchObjectifShoot(perso, pPath, dir);
                                 }
                             }
                         }
                     }
                 }
             }
-            return empty;
+            return found;
         }
 
         private bool searchObjectifShoot(int perso, Point pos, int dir)
         {
-            bool empty = false;
+            bool found = false;
             Point p3 = getMapPos(perso, pos);
 
             // The shooting range grows with DEX: DEX 0 to 4 gives 1, and DEX 10 gives 3.
@@ -719,18 +719,18 @@ namespace Diplomatie
                     // Because of ||, once a goal is set neither this setPath nor the recursion
                     // runs. The walk stops at the first success, the first blocked cell, or the
                     // range limit.
-                    empty = empty || setPath(perso, pos, 0);
+                    found = found || setPath(perso, pos, 0);
                 }
 
                 Point pTest = D.getMap().getVoisin(p3, dir);
                 Point nextPath = getPathPos(perso, pTest);
                 if (pTest.X != -1 && nextPath.X != -1)
                 {
-                    empty = empty || searchObjectifShoot(perso, nextPath, dir);
+                    found = found || searchObjectifShoot(perso, nextPath, dir);
                 }
             }
 
-            return empty;
+            return found;
         }
 
         private bool caseAllowed(int perso, Point pos)
