@@ -70,10 +70,10 @@ namespace Diplomatie
                 int h = D.getMap().getPerso(p);
                 if(h != -1 && D.getPerso().isAlive(h))
                 {
-                    int comp = D.getPerso().getCamp(h);
+                    int hitCamp = D.getPerso().getCamp(h);
                     int camp = D.getPerso().getCamp(perso[num]);
                     // Units of the shooter's own camp let the bullet pass through.
-                    if(camp != comp)
+                    if(camp != hitCamp)
                     {                        
                         PV[num] = 0;
                         // The effect is applied before the damage, so it lands even on a fatal
@@ -81,18 +81,18 @@ namespace Diplomatie
                         D.getPerso().setSpecial(h, special[num], specialTime[num]);
                         // Camp and type are read before attacked so the kill is credited with the
                         // victim's values as they were before the hit.
-                        int comp2 = D.getPerso().getCamp(h);
-                        int type2 = D.getPerso().getType(h);                        
-                        bool bo2 = D.getPerso().attacked(h, att[num]);
-                        if (bo2 && D.isPlaying(perso[num]))
+                        int victimCamp = D.getPerso().getCamp(h);
+                        int victimType = D.getPerso().getType(h);                        
+                        bool dead = D.getPerso().attacked(h, att[num]);
+                        if (dead && D.isPlaying(perso[num]))
                         {
-                            D.getTexte().addKill(comp2, type2, perso[num]);
+                            D.getTexte().addKill(victimCamp, victimType, perso[num]);
                         }
                         D.getPerso().addDEX(perso[num]);
-                        int type3 = D.getPerso().getType(perso[num]);
+                        int shooterType = D.getPerso().getType(perso[num]);
                         // For terrain job slots (16 and up) this matches the second job of each
                         // block of four.
-                        if (type3 >= 16 && (type3 % 4) == 1)
+                        if (shooterType >= 16 && (shooterType % 4) == 1)
                         {
                             D.getPerso().addCarry(perso[num]);
                         }

@@ -51,7 +51,7 @@ namespace Diplomatie
             perso.highDraw(batch,SN);
             // The second map pass comes after the characters so that these map elements hide the
             // characters standing behind them.
-            map.highDraw2(batch, SN);
+            map.highDrawAttack(batch, SN);
             drawBullet(batch,SN);
             if (!G.pause)
             {

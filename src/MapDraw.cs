@@ -175,7 +175,7 @@ namespace Diplomatie
                         // Spell
                         int tempsAttack = map.getAttackedTemps(mapPos);
                         // Attacks are drawn here under later layers, and drawn again on top by
-                        // highDraw2.
+                        // highDrawAttack.
                         if (tempsAttack >= 0)
                         {
                             int graphNum = map.getAttackedType(mapPos);
@@ -383,7 +383,7 @@ namespace Diplomatie
         /// </summary>
         /// <param name="batch">batch</param>
         /// <param name="SN">Screen number</param>
-        internal void highDraw2(SpriteBatch batch, int SN)
+        internal void highDrawAttack(SpriteBatch batch, int SN)
         {
             // Setting variable
             Point sCase = WM.getStartCase(SN);

@@ -35,13 +35,13 @@ namespace Diplomatie
         /// </summary>
         internal void highDraw(SpriteBatch batch, int SN)
         {
-            Point caseTet = WM.getStartCase(SN);
+            Point caseStart = WM.getStartCase(SN);
             Point caseEnd = WM.getEndCase(SN);
             Point pos = WM.getStart(SN);
             // The end cell is exclusive in both loops.
-            for (int i = caseTet.X; i < caseEnd.X; i++)
+            for (int i = caseStart.X; i < caseEnd.X; i++)
             {
-                for (int j = caseTet.Y; j < caseEnd.Y; j++)
+                for (int j = caseStart.Y; j < caseEnd.Y; j++)
                 {
                     { //Vérif que la position testée est accessible dans le tableau
                         // The visible range can extend past the map edge, so each cell is checked
@@ -209,8 +209,8 @@ namespace Diplomatie
                 // Type 28 uses a smaller base scale, and subtype 2 is enlarged by 10 percent after
                 // that.
                 if (persoType == 28) { factorSize = 0.5f; }
-                int typeType = (persoType - 16) % 4;
-                if (typeType == 2) { factorSize *= 1.1f; }
+                int subType = (persoType - 16) % 4;
+                if (subType == 2) { factorSize *= 1.1f; }
             }
 
             size = new Point((int)(size.X * factorSize), (int)(size.Y * factorSize));

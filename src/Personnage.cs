@@ -263,12 +263,12 @@ namespace Diplomatie
             // or 7 when its town has 1 or 2 barracks, but the stored type is unchanged.
             if (townNum != -1) //Si ce n'est pas un ouvrier
             {
-                int sizeNum = D.getTown().getBarrackNb(townNum);
+                int barrackNb = D.getTown().getBarrackNb(townNum);
 
                 if (persoType == 5)
                 {
-                    if (sizeNum == 1) { persoType = 6; }
-                    if (sizeNum == 2) { persoType = 7; }
+                    if (barrackNb == 1) { persoType = 6; }
+                    if (barrackNb == 2) { persoType = 7; }
                 }
             }
 
