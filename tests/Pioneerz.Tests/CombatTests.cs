@@ -8,7 +8,6 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class CombatTests
     {
-        // Job 6.
         [Fact]
         public void AttackSlotsHitShootHealWithTheirCooldowns()
         {
@@ -64,7 +63,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 6: status effects and stat gains.
+        // Status effects and stat gains.
         [Fact]
         public void MonsterStatusAndHeroGrowth()
         {

@@ -34,7 +34,6 @@ namespace Pioneerz.Tests
             return towns;
         }
 
-        // Job 14.
         [Fact]
         public void SavedWorldLoadsBack()
         {
@@ -122,7 +121,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 13: the unpaid console build stays in trial and saves nothing.
+        // The unpaid console build stays in trial and saves nothing.
         [Fact]
         public void UnpaidConsoleStaysInTrial()
         {
@@ -138,7 +137,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 15.
         [Fact]
         public void PlayersJoinSplitTheScreenAndLeave()
         {
@@ -200,7 +198,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 16: the guide holds play and music.
+        // The guide holds play and music.
         [Fact]
         public void GuidePausesPlayAndMusic()
         {
@@ -226,7 +224,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 16: the music follows the main ground in view.
+        // The music follows the main ground in view.
         [Fact]
         public void MusicFollowsTheGround()
         {

@@ -14,7 +14,6 @@ namespace Pioneerz.Tests
             return (SoundEffectInstance)typeof(SoundManager).GetField("playing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p.D.getSoundManager());
         }
 
-        // Job 11.
         [Fact]
         public void OptionsSetVolumesAndLanguage()
         {
@@ -46,7 +45,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 12.
         [Fact]
         public void AwardsAndMarketPages()
         {
@@ -76,7 +74,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 13.
         [Fact]
         public void TrialEndsOnTheBuyScreen()
         {

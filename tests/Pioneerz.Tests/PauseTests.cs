@@ -8,7 +8,6 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class PauseTests
     {
-        // Job 8.
         [Fact]
         public void EventsQueueDialoguesAndBadges()
         {
@@ -37,7 +36,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 9.
         [Fact]
         public void PausePagesAndJoiningAnotherCamp()
         {
@@ -68,7 +66,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 10.
         [Fact]
         public void VictoryPageThenPlayOn()
         {

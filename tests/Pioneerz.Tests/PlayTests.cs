@@ -14,7 +14,6 @@ namespace Pioneerz.Tests
             return p.Beside(c, v => v.X != -1 && p.D.isQGDeco(p.D.getMap().getDeco(v)) && p.D.getMap().getTown(v) == town);
         }
 
-        // Job 5.
         [Fact]
         public void HeroWalksTakesDepositsAndPlants()
         {
@@ -67,7 +66,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 5: A with nothing to take beside the HQ.
+        // A with nothing to take beside the HQ.
         [Fact]
         public void NothingToTakeBesideTheHQOpensTheAdvice()
         {
@@ -84,7 +83,7 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 5: the minimap shows the ground seen since the game began.
+        // The minimap shows the ground seen since the game began.
         [Fact]
         public void MinimapShowsNewlySeenGround()
         {

@@ -9,7 +9,6 @@ namespace Pioneerz.Tests
     [Collection("Game")]
     public class StartTests
     {
-        // Job 1.
         [Fact]
         public void TitleThenLanguageOpensMainMenuAndBackQuits()
         {
@@ -33,7 +32,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 2.
         [Fact]
         public void HelpShowsFiveTopicsThenGoesBack()
         {
@@ -52,7 +50,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 3.
         [Fact]
         public void SettingsChooseWorldSizeAndDifficulty()
         {
@@ -76,7 +73,6 @@ namespace Pioneerz.Tests
             }
         }
 
-        // Job 4.
         [Fact]
         public void TeamChoiceBuildsTheWorld()
         {

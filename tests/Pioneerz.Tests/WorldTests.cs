@@ -81,7 +81,6 @@ namespace Pioneerz.Tests
             return false;
         }
 
-        // Job 7.
         [Fact]
         public void TownsGrowLairsSendWavesLifeDrains()
         {
