@@ -159,22 +159,21 @@ namespace Diplomatie
             {
                 i++;
             }
-            int qui = i;
-            if (qui == bulletNb)
+            if (i == bulletNb)
             {
                 bulletNb++;
             }
             // Lifetime grows with the shooter's DEX: DEX 3 gives (3+5)×1.5 = 12 frames, which is
             // 48 pixels.
-            PV[qui] = (int)(((D.getPerso().getDEX(perso))+5)*1.5f);
-            this.pos[qui] = pos;
-            this.perso[qui] = perso;
-            this.att[qui] = att;
-            this.dir[qui] = dir;
-            this.type[qui] = type;
+            PV[i] = (int)(((D.getPerso().getDEX(perso))+5)*1.5f);
+            this.pos[i] = pos;
+            this.perso[i] = perso;
+            this.att[i] = att;
+            this.dir[i] = dir;
+            this.type[i] = type;
 
-            this.special[qui] = spec;
-            this.specialTime[qui] = time;
+            this.special[i] = spec;
+            this.specialTime[i] = time;
         }
 
         public Boolean isAlive(int num)

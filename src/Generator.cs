@@ -587,9 +587,7 @@ namespace Diplomatie
             {
                 for (int y = 0; y < G.mapSize.Y; y++)
                 {
-                    Point pos;
-                    pos = new Point(x, y);
-                    ground[pos.X, pos.Y] = (new Point(type, 0));
+                    ground[x, y] = new Point(type, 0);
                 }
             }
         }

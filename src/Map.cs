@@ -103,9 +103,8 @@ namespace Diplomatie
             {
                 for (int j = 0; j < G.mapSize.Y; j++)
                 {
-                    Point posO = new Point(i, j);
                     Point pos = new Point();
-                    if (ground[posO.X, posO.Y].Y == 2 || ground[posO.X, posO.Y].Y == 1)
+                    if (ground[i, j].Y == 2 || ground[i, j].Y == 1)
                     {
                         pos = voisin[i, j, 3];
                         if (inBorder(pos) && ground[pos.X, pos.Y].Y == 0) shadow[pos.X, pos.Y].Y = 1;
@@ -116,9 +115,8 @@ namespace Diplomatie
             {
                 for (int j = 0; j < G.mapSize.Y; j++)
                 {
-                    Point posO = new Point(i, j);
                     Point pos = new Point();
-                    if(ground[posO.X, posO.Y].Y == 2 || ground[posO.X, posO.Y].Y == 1)
+                    if(ground[i, j].Y == 2 || ground[i, j].Y == 1)
                     {
                         pos = voisin[i, j, 4];
                         Point pos2 = voisin[i, j, 1];
@@ -130,7 +128,7 @@ namespace Diplomatie
                             if (inBorder(pos2) && ground[pos.X, pos.Y].Y == 0 && ground[pos2.X, pos2.Y].Y == 0) shadow[pos.X, pos.Y].X = -1;
                         }
                     }
-                    if(ground[posO.X, posO.Y].Y == 2 )
+                    if(ground[i, j].Y == 2 )
                     {
                         pos = voisin[i, j, 4];
                         // A level-1 tile just right of a level-2 tile gets shadow.X = 0.
