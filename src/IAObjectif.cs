@@ -522,7 +522,6 @@ namespace Diplomatie
             bool found = false;
 
             Point pCaseMap = D.getPerso().getCasePos(perso);
-            Point pCase = new Point(sight, sight);
 
             if (D.getMap().inBorder(pCaseMap))
             {
