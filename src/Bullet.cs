@@ -50,7 +50,7 @@ namespace Diplomatie
                     // PV is both lifetime and range: each frame costs one point and moves the
                     // bullet pas pixels.
                     PV[i]--;
-                    moveBulet(i);
+                    moveBullet(i);
                     checkCollision(i);
                 }
             }
@@ -108,7 +108,7 @@ namespace Diplomatie
         /// Directions 0 to 7 form a 3×3 grid without its centre: 0 1 2 on top, 3 and 4 at the
         /// sides, 5 6 7 below. Diagonals use 0.7 per axis so their speed stays close to pas.
         /// </summary>
-        private void moveBulet(int num)
+        private void moveBullet(int num)
         {
             if (dir[num] == 1)
             {

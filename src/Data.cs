@@ -812,7 +812,7 @@ namespace Diplomatie
                 if (playing[p])
                 {
                     int camp = perso.getCamp(p);
-                    if (town.getAlledTownNb(camp) >= n * n * 3 / 4)
+                    if (town.getAlliedTownNb(camp) >= n * n * 3 / 4)
                         texte.addVictory(p, 0);
                     if (town.getMaxedTownNb(camp) >= n)
                         texte.addVictory(p, 1);

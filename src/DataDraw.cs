@@ -1093,7 +1093,7 @@ namespace Diplomatie
 		private void drawMenuVictory(SpriteBatch batch, int SN)
 		{
             int camp = D.getPerso().getCamp(SN);
-            int alledTown = D.getTown().getAlledTownNb(camp);
+            int alliedTown = D.getTown().getAlliedTownNb(camp);
             int maxedTown = D.getTown().getMaxedTownNb(camp);
 			int scar = D.getTown().getScarNb(camp);
 			int killEnnemyTown = D.getTexte().getKilledBeast(SN,3);
@@ -1102,14 +1102,14 @@ namespace Diplomatie
 			// Targets depend on the world size: n = X+2. Allied towns need n*n*3/4 in integer
 			// division, so for X=1 that is 27/4 = 6. Maxed towns need n (3), and kills need n*n
 			// (9).
-			int totalAlledTownNeeded = (D.getWorld().X+2)*(D.getWorld().X+2)*3/4;
+			int totalAlliedTownNeeded = (D.getWorld().X+2)*(D.getWorld().X+2)*3/4;
 			int totalMaxedTownNeeded = D.getWorld().X+2;
 			int totalKill = (D.getWorld().X+2)*(D.getWorld().X+2);
 
 			string str = D.getTexte().getTexte(100);
 			DS.DrawTexte(batch,str,new Vector2(300,120),Color.Black);
 			Color c = Color.Black;
-			if(alledTown >= totalAlledTownNeeded)
+			if(alliedTown >= totalAlliedTownNeeded)
 				c = Color.Green;
 			str = D.getTexte().getTexte(101);
 			DS.DrawTexte(batch,str, new Vector2(325,175),c,0.75f);
@@ -1131,7 +1131,7 @@ namespace Diplomatie
 			DS.DrawTexte(batch,str, new Vector2(325,400),c,0.75f);	
 
 			str = D.getTexte().getTexte(102);
-			DS.DrawTexte(batch,alledTown+"/"+totalAlledTownNeeded+" "+str, new Vector2(375,200),Color.Black,0.5f);
+			DS.DrawTexte(batch,alliedTown+"/"+totalAlliedTownNeeded+" "+str, new Vector2(375,200),Color.Black,0.5f);
 			str = D.getTexte().getTexte(104);
 			DS.DrawTexte(batch,maxedTown+"/"+totalMaxedTownNeeded+" "+str, new Vector2(375,275),Color.Black,0.5f);
 			str = D.getTexte().getTexte(106);

@@ -40,7 +40,7 @@ namespace Diplomatie
             generateEmpty(4);
             generateIce();
             generateSea();
-            generateMontains();
+            generateMountains();
             generateCavern();
             generateDeserts();
             generateLakes();
@@ -175,7 +175,7 @@ namespace Diplomatie
                     // A 11×11 core of type 1 is flattened to level 0, then 20 smaller patches
                     // spread from it.
                     generateArea(temp, 1, 0, 0, 5);
-                    lauch20Area(temp, 1, -1);
+                    launch20Area(temp, 1, -1);
                     count++;
                 }
             }
@@ -207,7 +207,7 @@ namespace Diplomatie
                 if (ground[temp.X, temp.Y].X == 4)
                 {
                     generateArea(temp, 2, 0, 0, 5);
-                    lauch20Area(temp, 2, -1);
+                    launch20Area(temp, 2, -1);
                     count++;
                 }
             }
@@ -265,7 +265,7 @@ namespace Diplomatie
         /// Looks for the nearest water block within a squared distance of 16 (4 blocks). The value
         /// 99 means nothing was found, and then no river is drawn.
         /// </summary>
-        private void searchNearLake(Point montain)
+        private void searchNearLake(Point mountain)
         {
             int mini = 99;
             int dist;
@@ -279,7 +279,7 @@ namespace Diplomatie
                 {
                     if (this.mini[x, y].X == 5)
                     {
-                        dist = (montain.X - x) * (montain.X - x) + (montain.Y - y) * (montain.Y - y);
+                        dist = (mountain.X - x) * (mountain.X - x) + (mountain.Y - y) * (mountain.Y - y);
                         if (dist <= 16 && dist < mini)
                         {
                             mini = dist;
@@ -290,7 +290,7 @@ namespace Diplomatie
             }
             if (mini != 99)
             {
-                drawRiver(montain, winner);
+                drawRiver(mountain, winner);
             }
         }
 
@@ -413,7 +413,7 @@ namespace Diplomatie
                     // Level −1 leaves the height unchanged, unlike deserts and caverns, which
                     // force level 0.
                     generateArea(temp, 5, -1, -1, 5);
-                    lauch20Area(temp, 5, -1);
+                    launch20Area(temp, 5, -1);
                     count++;
                 }
             }
@@ -423,7 +423,7 @@ namespace Diplomatie
         /// Each of the 20 offshoots starts within ±4 cells of the centre, in a random direction
         /// taken from D's shared Random.
         /// </summary>
-        private void lauch20Area(Point temp, int sol, int deco)
+        private void launch20Area(Point temp, int sol, int deco)
         {
             for (int i = 0; i < 20; i++)
             {
@@ -461,7 +461,7 @@ namespace Diplomatie
         /// The quota is area/10 cells. Every painted cell counts, including ones that are already
         /// mountain, so overlaps use up the quota.
         /// </summary>
-        private void generateMontains()
+        private void generateMountains()
         {
             count = 0;
             wanted = G.mapSize.X * G.mapSize.Y / 10;
@@ -480,7 +480,7 @@ namespace Diplomatie
                 int i = R.Next(D.dirNb);
                 direction = D.getMap().getDirection(i);
 
-                drawMontainLine(pos, direction);
+                drawMountainLine(pos, direction);
             }
         }
 
@@ -489,7 +489,7 @@ namespace Diplomatie
         /// are always painted and the two outer cells only half the time, which roughens the edges.
         /// Water is never overwritten.
         /// </summary>
-        private void drawMontainLine(Point pos, Point direction)
+        private void drawMountainLine(Point pos, Point direction)
         {
             Point width;
 

@@ -243,28 +243,28 @@ namespace Diplomatie
 
         private void gotoObjectif(int perso)
         {
-            bool moove = false;
+            bool moved = false;
             int dirPerso = D.getPerso().getDirection(perso);
             // Direction to step: 0 is Y + 1, 1 is X - 1, 2 is X + 1, 3 is Y - 1.
             if (dirPerso == 0)
             {
-                moove = D.movePerso(perso, new Point(0, 1));
+                moved = D.movePerso(perso, new Point(0, 1));
             }
             if (dirPerso == 1)
             {
-                moove = D.movePerso(perso, new Point(-1, 0));
+                moved = D.movePerso(perso, new Point(-1, 0));
             }
             if (dirPerso == 2)
             {
-                moove = D.movePerso(perso, new Point(1, 0));
+                moved = D.movePerso(perso, new Point(1, 0));
             }
             if (dirPerso == 3)
             {
-                moove = D.movePerso(perso, new Point(0, -1));
+                moved = D.movePerso(perso, new Point(0, -1));
             }
 
             // if movement blocked
-            if (moove == false)
+            if (moved == false)
             {
                 // path en cas bloqué
                 path[perso, sight, sight] = 0;

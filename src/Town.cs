@@ -235,7 +235,7 @@ namespace Diplomatie
         /// </summary>
         private bool setRoad(Point actual, int QGNum, int nb)
         {
-            bool isBuliding = false;
+            bool isBuilding = false;
 
             int buffer = path[actual.X, actual.Y, QGNum];
 
@@ -276,11 +276,11 @@ namespace Diplomatie
                         // then ends the walk with success.
                         if (post != pos[QGNum])
                         {
-                            isBuliding = setRoad(post, QGNum, nb);
+                            isBuilding = setRoad(post, QGNum, nb);
                         }
                     }
 
-                    if (isBuliding || post == pos[QGNum])
+                    if (isBuilding || post == pos[QGNum])
                     {
                         return true;
                     }
@@ -927,7 +927,7 @@ namespace Diplomatie
             }
             else if (building[i] == 2 || building[i] == 5)
             {
-                int n = checkEnnemyNeightbor(i);
+                int n = checkEnnemyNeighbor(i);
                 if (n == 0 && marketNb[i] == 0)
                 {
                     addMarket(i, BPos);
@@ -956,7 +956,7 @@ namespace Diplomatie
         /// Counts the four neighbouring blocks whose town belongs to another live camp. Ruins and
         /// deleted towns are not counted, but lairs are.
         /// </summary>
-        private int checkEnnemyNeightbor(int num)
+        private int checkEnnemyNeighbor(int num)
         {
             int nb = 0;
             int border = D.getWorld().X + 2;
@@ -1193,7 +1193,7 @@ namespace Diplomatie
         /// <summary>
         /// Counts the towns owned by camp2, named by camp rather than by town number.
         /// </summary>
-        internal int getAlledTownNb(int camp2)
+        internal int getAlliedTownNb(int camp2)
         {
             int nb = 0;
             for (int i = 0; i < townNb; i++)
